@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class HubTransitionTrigger : MonoBehaviour
+{
+    public enum HubTransitionDestination
+    {
+        none, previous, next
+    };
+    public HubTransitionDestination destination;
+
+    private float oldTimeScale;
+
+    void Awake()
+    {
+        oldTimeScale = Time.timeScale;
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        // Ignore this trigger if the level has just loaded
+        float t = oldTimeScale;
+        oldTimeScale = Time.timeScale;
+        if (Time.timeScale != t)
+        {
+            return;
+        }
+
+        if (other.gameObject.tag == "Player")
+        {
+            other.gameObject.SendMessage("Enable", false);
+            
+            // The player is disabled for either destination, but only next finishes the level.
+            if (destination == HubTransitionDestination.previous)
+            {
+            }
+            else if (destination == HubTransitionDestination.next)
+            {
+                LevelManager.Instance().LevelComplete();
+            }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// Destroys enemies entering the trigger; other objects pass through unharmed.
+/// </summary>
+public class KillZone : MonoBehaviour
+{
+    private float oldTimeScale;
+
+    void Awake()
+    {
+        oldTimeScale = Time.timeScale;
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        // Ignore this trigger if the level has just loaded
+        float t = oldTimeScale;
+        oldTimeScale = Time.timeScale;
+        if (Time.timeScale != t)
+        {
+            return;
+        }
+
+        if (other.gameObject.CompareTag("Enemy"))
+        {
+            UnityEngine.Object.Destroy(other.gameObject);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class LocalizedMaterialAsset : LocalizedAsset
+{
+	public string _assetExtension = "tga";
+		
+	#region implemented abstract members of LocalizedAsset
+	/// <summary>
+	/// Only the main texture of the first material is translated. Reading .material creates a
+	/// per-renderer material instance.
+	/// </summary>
+	public override void LoadAssets ()
+	{	
+		MeshRenderer pm = (MeshRenderer)gameObject.GetComponent("MeshRenderer");
+		if (pm != null) {
+			if (pm.material.mainTexture != null)
+				pm.material.mainTexture = TranslateAsset (pm.material.mainTexture); //ne fonctionne que pour 1 texture a cause du suffix
+		}
+			
+	}
+	#endregion
+}
