@@ -98,17 +98,17 @@ public class ArcherController : StateMachineAndMesh
 
 	private UnityEngine.CapsuleCollider capsuleCollider;
 
-	public virtual int GetReceiveMax()
+	public override int GetReceiveMax()
 	{
 		return ReceiveMax;
 	}
 
-	public virtual int GetReceiveCount()
+	public override int GetReceiveCount()
 	{
 		return ReceiveCount;
 	}
 
-	public virtual int GetScoreValue()
+	public override int GetScoreValue()
 	{
 		// The score is 100 points per hit point. For example, ReceiveMax 20 gives 2000.
 		return ReceiveMax * 100;

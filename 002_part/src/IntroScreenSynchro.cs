@@ -32,7 +32,7 @@ public class IntroScreenSynchro : MonoBehaviour
 
 		// The saved volume setting is read as a step out of 3, so 0 mutes and 3 keeps the full
 		// volume.
-		theAudioSource.volume = ( theAudioSource.volume * PlayerPrefs.GetInt("_musicVolume") ) / 3;
+		theAudioSource.volume = ( theAudioSource.volume * PreviewLabs.PlayerPrefs.GetInt("_musicVolume") ) / 3;
 		theAudioSource.Play();
 		while ( theAudioSource.isPlaying ) 
 		{

@@ -41,7 +41,7 @@ public class MessageTrigger : MonoBehaviour
 	    else if (other.gameObject.tag == "Platform")
 	    {
 	        // DestroyEnemy also controls whether destructible platforms are removed.
-	        if (other.gameObject.GetComponent("Destructible") != null && DestroyEnemy)
+	        if (other.gameObject.GetComponent("Destructibleold") != null && DestroyEnemy)
 	            Destroy(other.gameObject);
 	    }
 	}

@@ -1490,6 +1490,8 @@ public class NinjaController : StateMachineAndSprite
 		// false until the first Goto.
 		isGotoTime = Time.time;
 	}
+
+	public override void Going( Vector3 pos ) { targetGoingPosition = pos; isGoing = true; }
 	
 	public override void Attack( AttackTarget at ) {
 		// Strike requests closer than 0.2 s apart are dropped. A request during a strike sets

@@ -40,7 +40,7 @@ public class Propeller : MonoBehaviour
 			SFX = sfx.GetComponent ("AudioSource") as AudioSource;
 			// Scales the clip by the stored sound setting over 3, so a setting of 3 keeps full
 			// volume and 0 silences it.
-			if (SFX != null) SFX.volume = SFX.volume * PlayerPrefs.GetInt ("_soundsVolume") / 3f;
+			if (SFX != null) SFX.volume = SFX.volume * PreviewLabs.PlayerPrefs.GetInt ("_soundsVolume") / 3f;
 		}
 	}
 

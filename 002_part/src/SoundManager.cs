@@ -67,7 +67,7 @@ public class SoundManager : MonoBehaviour
 		}
 	}
 
-	public virtual void PlayOneShot(AudioClip SFX, float vol)
+	public virtual void PlayOneShot(AudioClip SFX, float vol = 1f)
 	{
 		if (SFX && soundMenuOption > 0)
 		{

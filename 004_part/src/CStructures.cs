@@ -38,7 +38,7 @@ public enum LevelType
 	story,
 	system,
 	special,
-	loading
+	loading, challenge
 }
 
 public enum LevelWorld
@@ -72,5 +72,5 @@ public enum CountedObjectType
 public enum MatteAlignment
 {
 	center,
-	bottom
+	bottom, top
 }

@@ -464,7 +464,7 @@ public class Menu : MonoBehaviour
 				}
 				else
 				{
-                    if (l._levelStatus == Level.LevelStatus.NotCompleted)
+                    if (l._levelStatus == LevelStatus.locked)
 					{
 						Debug.Log(level + " is locked");
 						break;

@@ -66,10 +66,28 @@ namespace UnityEngine
 
 		static readonly Dictionary<(Type, string), MethodInfo[]> _methods = new Dictionary<(Type, string), MethodInfo[]>();
 
-		internal void ResetRuntimeState()
+		/// <summary>
+		/// A copy as Unity's Instantiate makes it: a new instance with the serialized fields copied
+		/// (public, not [NonSerialized], no delegates); other fields keep their initial values.
+		/// </summary>
+		internal MonoBehaviour CloneSerialized()
 		{
-			_awoken = false;
-			_started = false;
+			var copy = (MonoBehaviour)Activator.CreateInstance(GetType(), true);
+			copy.enabled = enabled;
+			for (Type t = GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					bool serialized = f.IsPublic && !f.IsNotSerialized && !f.IsInitOnly;
+					if (!serialized || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(ICollection).IsAssignableFrom(f.FieldType) && !f.FieldType.IsArray && !f.FieldType.IsGenericType)
+						continue;
+					object v = f.GetValue(this);
+					if (v is Array)
+						v = ((Array)v).Clone();
+					f.SetValue(copy, v);
+				}
+			}
+			return copy;
 		}
 
 		internal void Activate()

@@ -216,10 +216,8 @@ namespace UnityEngine
 			{
 				if (c is Transform || c.IsDestroyed)
 					continue;
-				var cc = (Component)c.CloneShallow();
+				var cc = c is MonoBehaviour ? ((MonoBehaviour)c).CloneSerialized() : (Component)c.CloneShallow();
 				cc._gameObject = copy;
-				if (cc is MonoBehaviour)
-					((MonoBehaviour)cc).ResetRuntimeState();
 				copy._components.Add(cc);
 				map[c] = cc;
 				cc.OnEngineAdded();

@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine's physics types (Collider and its shapes, Rigidbody, Collision,
 // ContactPoint, Physics, joints). Colliders are axis-aligned boxes from their shape, scaled by the world
-// scale around the object's position. State only for now: the gameplay issue gives Step and the casts
-// their behaviour.
+// scale around the object's position. Each fixed step moves the bodies, pushes dynamic bodies out of solid
+// colliders and sends the trigger and collision messages; Raycast and Linecast test the boxes.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -25,6 +26,18 @@ namespace UnityEngine
 				Vector3 scale = transform.lossyScale;
 				return new Bounds(transform.position + Vector3.Scale(center, scale), Vector3.Abs(Vector3.Scale(size, scale)));
 			}
+		}
+
+		/// <summary>The Rigidbody on this object or the nearest parent, as Unity's attachedRigidbody.</summary>
+		internal Rigidbody AttachedBody()
+		{
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				Rigidbody body = t.GetComponent<Rigidbody>();
+				if (body != null)
+					return body;
+			}
+			return null;
 		}
 	}
 
@@ -93,6 +106,10 @@ namespace UnityEngine
 	public sealed class Rigidbody : Component
 	{
 		internal Vector3 angularVelocity;
+		Vector3 _acceleration;
+		Vector3? _movePosition;
+		/// <summary>How far the last step's velocity moved the body.</summary>
+		internal Vector3 _lastMove;
 
 		public Vector3 velocity { get; set; }
 		public Vector3 position { get { return transform.position; } }
@@ -107,11 +124,11 @@ namespace UnityEngine
 			set { constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
 		}
 
-		/// <summary>Acceleration: the velocity changes by force * one fixed step.</summary>
+		/// <summary>Acceleration (the game's only mode): applied, without the mass, at the next fixed step.</summary>
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			if (!isKinematic)
-				velocity += force * Time.fixedDeltaTime;
+				_acceleration += force;
 		}
 
 		public void AddTorque(float x, float y, float z)
@@ -120,9 +137,44 @@ namespace UnityEngine
 				angularVelocity += new Vector3(x, y, z) * (Time.fixedDeltaTime / mass);
 		}
 
+		/// <summary>The body moves there at the next fixed step.</summary>
 		public void MovePosition(Vector3 position)
 		{
-			transform.position = position;
+			_movePosition = position;
+		}
+
+		/// <summary>True when the position along the axis (0 = x, 1 = y, 2 = z) is frozen.</summary>
+		internal bool IsFrozen(int axis)
+		{
+			return (constraints & (RigidbodyConstraints)(2 << axis)) != 0;
+		}
+
+		internal bool IsDynamic { get { return !isKinematic; } }
+
+		/// <summary>One fixed step: MovePosition, then forces, gravity and constraints, then the move.</summary>
+		internal void Integrate(float dt)
+		{
+			if (_movePosition.HasValue)
+			{
+				transform.position = _movePosition.Value;
+				_movePosition = null;
+			}
+			Vector3 v = velocity + _acceleration * dt;
+			_acceleration = Vector3.zero;
+			_lastMove = Vector3.zero;
+			if (isKinematic)
+				return;
+			if (useGravity)
+				v += Physics.gravity * dt;
+			if (IsFrozen(0))
+				v.x = 0f;
+			if (IsFrozen(1))
+				v.y = 0f;
+			if (IsFrozen(2))
+				v.z = 0f;
+			velocity = v;
+			_lastMove = v * dt;
+			transform.position += _lastMove;
 		}
 	}
 
@@ -185,6 +237,7 @@ namespace UnityEngine
 		{
 			gravity = DefaultGravity;
 			_ignored.Clear();
+			_contacts.Clear();
 		}
 
 		public static void IgnoreCollision(Collider collider1, Collider collider2)
@@ -216,10 +269,58 @@ namespace UnityEngine
 			return Raycast(ray, out hitInfo, distance, -1);
 		}
 
+		/// <summary>The nearest box the ray enters within the distance (not one it starts inside), triggers included.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
-			return false;
+			bool found = false;
+			foreach (Collider c in Object.AllLive<Collider>())
+			{
+				if ((layerMask & (1 << c.gameObject.layer)) == 0)
+					continue;
+				float t;
+				if (!RayEnters(ray, c.bounds, out t) || t > distance || (found && t >= hitInfo.distance))
+					continue;
+				Rigidbody body = c.AttachedBody();
+				hitInfo = new RaycastHit { point = ray.origin + ray.direction * t, distance = t, collider = c, transform = body != null ? body.transform : c.transform };
+				found = true;
+			}
+			return found;
+		}
+
+		/// <summary>Slab test: the distance at which the ray enters the box; false when it misses or starts inside.</summary>
+		static bool RayEnters(Ray ray, Bounds box, out float enter)
+		{
+			Vector3 o = ray.origin, d = ray.direction, lo = box.min, hi = box.max;
+			float near = float.NegativeInfinity, far = float.PositiveInfinity;
+			for (int k = 0; k < 3; k++)
+			{
+				float ok = Axis(o, k), dk = Axis(d, k), lk = Axis(lo, k), hk = Axis(hi, k);
+				if (Mathf.Abs(dk) < 1E-08f)
+				{
+					if (ok < lk || ok > hk)
+					{
+						enter = 0f;
+						return false;
+					}
+					continue;
+				}
+				float t1 = (lk - ok) / dk, t2 = (hk - ok) / dk;
+				near = System.Math.Max(near, System.Math.Min(t1, t2));
+				far = System.Math.Min(far, System.Math.Max(t1, t2));
+			}
+			enter = near;
+			return near <= far && near >= 0f;
+		}
+
+		static float Axis(Vector3 v, int k)
+		{
+			return k == 0 ? v.x : k == 1 ? v.y : v.z;
+		}
+
+		static Vector3 AxisVector(int k, float length)
+		{
+			return new Vector3(k == 0 ? length : 0f, k == 1 ? length : 0f, k == 2 ? length : 0f);
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
@@ -228,9 +329,159 @@ namespace UnityEngine
 			return Raycast(new Ray(start, d), out hitInfo, d.magnitude, layerMask);
 		}
 
+		/// <summary>A pair of colliders in contact during the last step.</summary>
+		sealed class Contact
+		{
+			internal Collider a, b;
+			internal bool trigger;
+			/// <summary>From b toward a along the contact's axis, and the reverse.</summary>
+			internal Vector3 normal, reverse;
+			internal Vector3 point;
+		}
+
+		/// <summary>Gap under which two solid boxes still count as touching, so a resting body stays in contact.</summary>
+		const float ContactSkin = 0.01f;
+
+		static Dictionary<(Collider, Collider), Contact> _contacts = new Dictionary<(Collider, Collider), Contact>();
+
 		/// <summary>One fixed step of the bodies and their contacts; called by the host after each FixedUpdate.</summary>
 		internal static void Step(float dt)
 		{
+			foreach (Rigidbody body in Object.AllLive<Rigidbody>().ToList())
+				body.Integrate(dt);
+
+			List<Collider> colliders = Object.AllLive<Collider>().ToList();
+			var bodies = colliders.Select(c => c.AttachedBody()).ToList();
+			var boxes = colliders.Select(c => c.bounds).ToList();
+			var now = new Dictionary<(Collider, Collider), Contact>();
+			for (int i = 0; i < colliders.Count; i++)
+			{
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					Rigidbody ba = bodies[i], bb = bodies[j];
+					if ((ba == null && bb == null) || ba == bb || IsIgnored(colliders[i], colliders[j]))
+						continue;
+					bool trigger = colliders[i].isTrigger || colliders[j].isTrigger;
+					// As in Unity, solid contacts need a dynamic body: kinematic and static colliders pass through each other.
+					if (!trigger && !(ba != null && ba.IsDynamic) && !(bb != null && bb.IsDynamic))
+						continue;
+					if (ba != null)
+						boxes[i] = colliders[i].bounds;
+					if (bb != null)
+						boxes[j] = colliders[j].bounds;
+					Contact contact = Touch(colliders[i], colliders[j], ba, bb, boxes[i], boxes[j], trigger);
+					if (contact != null)
+						now[(colliders[i], colliders[j])] = contact;
+				}
+			}
+
+			var previous = _contacts;
+			_contacts = now;
+			foreach (var pair in previous)
+			{
+				Contact old = pair.Value;
+				if (now.ContainsKey(pair.Key) || now.ContainsKey((old.b, old.a)) || !old.a || !old.b
+					|| !old.a.gameObject.activeInHierarchy || !old.b.gameObject.activeInHierarchy)
+					continue;
+				Send(old, old.trigger ? "OnTriggerExit" : "OnCollisionExit");
+			}
+			foreach (var pair in now)
+			{
+				Contact c = pair.Value;
+				bool wasTouching = previous.ContainsKey(pair.Key) || previous.ContainsKey((c.b, c.a));
+				if (c.trigger)
+				{
+					if (!wasTouching)
+						Send(c, "OnTriggerEnter");
+				}
+				else
+					Send(c, wasTouching ? "OnCollisionStay" : "OnCollisionEnter");
+			}
+		}
+
+		/// <summary>The contact of two boxes, or null; a dynamic body in a solid contact is pushed out and loses its velocity into the other.</summary>
+		static Contact Touch(Collider a, Collider b, Rigidbody ba, Rigidbody bb, Bounds boxA, Bounds boxB, bool trigger)
+		{
+			float skin = trigger ? 0f : ContactSkin;
+			bool dynA = !trigger && ba != null && ba.IsDynamic, dynB = !trigger && bb != null && bb.IsDynamic;
+			Vector3 moveA = dynA ? ba._lastMove : Vector3.zero, moveB = dynB ? bb._lastMove : Vector3.zero;
+			int axis = -1, rank = -1;
+			float least = float.PositiveInfinity;
+			for (int k = 0; k < 3; k++)
+			{
+				float overlap = Overlap(boxA, boxB, k, 0f, 0f);
+				if (overlap < -skin)
+					return null;
+				// The push goes along an axis that a moving body may move on, preferably one on which the
+				// boxes were apart before this step's move (so a body landing near an edge lands on it).
+				bool movable = (dynA && !ba.IsFrozen(k)) || (dynB && !bb.IsFrozen(k));
+				bool apart = Overlap(boxA, boxB, k, Axis(moveA, k), Axis(moveB, k)) < 0.001f;
+				int r = (movable ? 2 : 0) + (apart ? 1 : 0);
+				if (r > rank || (r == rank && overlap < least))
+				{
+					axis = k;
+					rank = r;
+					least = overlap;
+				}
+			}
+			float side = Axis(boxA.center, axis) >= Axis(boxB.center, axis) ? 1f : -1f;
+			var contact = new Contact { a = a, b = b, trigger = trigger, normal = AxisVector(axis, side), reverse = AxisVector(axis, -side) };
+			if (trigger)
+				return contact;
+			if (least > 0f)
+			{
+				float share = dynA && dynB ? 0.5f : 1f;
+				if (dynA && !ba.IsFrozen(axis))
+					ba.transform.position += contact.normal * (least * share);
+				if (dynB && !bb.IsFrozen(axis))
+					bb.transform.position += contact.reverse * (least * share);
+			}
+			if (dynA)
+				ba.velocity = Stop(ba.velocity, contact.normal);
+			if (dynB)
+				bb.velocity = Stop(bb.velocity, contact.reverse);
+			// The point lies in the middle of the touching faces, on the face between the two boxes.
+			boxA = a.bounds;
+			boxB = b.bounds;
+			Vector3 lo = Vector3.Max(boxA.min, boxB.min), hi = Vector3.Min(boxA.max, boxB.max);
+			Vector3 point = (lo + hi) * 0.5f;
+			float face = side > 0f ? (Axis(boxA.min, axis) + Axis(boxB.max, axis)) * 0.5f : (Axis(boxA.max, axis) + Axis(boxB.min, axis)) * 0.5f;
+			contact.point = point - AxisVector(axis, Axis(point, axis) - face);
+			return contact;
+		}
+
+		/// <summary>The overlap of two boxes along an axis, each first moved back by its shift.</summary>
+		static float Overlap(Bounds a, Bounds b, int k, float shiftA, float shiftB)
+		{
+			return System.Math.Min(Axis(a.max, k) - shiftA, Axis(b.max, k) - shiftB) - System.Math.Max(Axis(a.min, k) - shiftA, Axis(b.min, k) - shiftB);
+		}
+
+		/// <summary>The velocity without its part against the normal (moving into the other collider).</summary>
+		static Vector3 Stop(Vector3 velocity, Vector3 normal)
+		{
+			float into = Vector3.Dot(velocity, normal);
+			return into < 0f ? velocity - normal * into : velocity;
+		}
+
+		/// <summary>Each side gets the other's Collider (triggers) or Collision, on its own object and on its body's object.</summary>
+		static void Send(Contact c, string message)
+		{
+			SendTo(c.a, c.b, c.normal, c.point, c.trigger, message);
+			SendTo(c.b, c.a, c.reverse, c.point, c.trigger, message);
+		}
+
+		static void SendTo(Collider receiver, Collider other, Vector3 normal, Vector3 point, bool trigger, string message)
+		{
+			if (!receiver || !other)
+				return;
+			object arg = other;
+			if (!trigger)
+				arg = new Collision(other, other.AttachedBody(), new[] { new ContactPoint { point = point, normal = normal } });
+			GameObject own = receiver.gameObject;
+			Rigidbody body = receiver.AttachedBody();
+			own.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+			if (body != null && body.gameObject != own && body.gameObject)
+				body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

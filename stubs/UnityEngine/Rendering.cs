@@ -51,9 +51,35 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Called by the host once a frame; OnBecameVisible/Invisible come with the physics issue.</summary>
+		static HashSet<Renderer> _visible = new HashSet<Renderer>();
+
+		/// <summary>Called by the host once a frame: a renderer whose bounds enter or leave the main camera's
+		/// orthographic view gets OnBecameVisible or OnBecameInvisible. Disabled renderers are not visible.</summary>
 		internal static void UpdateVisibility()
 		{
+			var now = new HashSet<Renderer>();
+			Camera cam = Camera.main;
+			if (cam != null)
+			{
+				Vector3 c = cam.transform.position;
+				float halfHeight = cam.orthographicSize, halfWidth = cam.orthographicSize * cam.aspect;
+				foreach (Renderer r in AllLive<Renderer>())
+				{
+					if (!r.enabled)
+						continue;
+					Bounds b = r.bounds;
+					if (b.max.x >= c.x - halfWidth && b.min.x <= c.x + halfWidth && b.max.y >= c.y - halfHeight && b.min.y <= c.y + halfHeight)
+						now.Add(r);
+				}
+			}
+			var before = _visible;
+			_visible = now;
+			foreach (Renderer r in before)
+				if (!now.Contains(r) && r)
+					r.gameObject.SendMessage("OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
+			foreach (Renderer r in now)
+				if (!before.Contains(r) && r)
+					r.gameObject.SendMessage("OnBecameVisible", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
