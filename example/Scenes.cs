@@ -14,11 +14,17 @@ public static partial class Scenes
 	{
 		Host.AddScene(2, "NotificationScene", () => Build(MenuScene));
 		Host.AddScene(3, "MainMenu", () => Build(MenuScene));
-		RegisterMore();
+		RegisterMenuScenes();
+		RegisterGameScenes();
+		RegisterLevelScenes();
 	}
 
-	/// <summary>Scenes that later work adds.</summary>
-	static partial void RegisterMore();
+	/// <summary>The other front-end scenes (BuyNow, Credits, GameOver, loading screens, intro): ScenesMenu.cs.</summary>
+	static partial void RegisterMenuScenes();
+	/// <summary>GameManager (id 4): the player, camera and HUD: ScenesGame.cs.</summary>
+	static partial void RegisterGameScenes();
+	/// <summary>The placeholder level that serves every level id: ScenesLevel.cs.</summary>
+	static partial void RegisterLevelScenes();
 
 	/// <summary>
 	/// Runs a builder with its root objects inactive, then activates them, as a scene load does:

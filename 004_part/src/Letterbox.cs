@@ -14,7 +14,7 @@ public class Letterbox : MonoBehaviour
     }
 
     // Use this for initialization
-    void Start()
+    IEnumerator Start()
     {
         Texture2D tex = new Texture2D(1,1);
         tex.SetPixel(0, 0, Color.red);
@@ -30,6 +30,8 @@ public class Letterbox : MonoBehaviour
         topBar.transform.localScale = barScale;
         bottomBar.transform.localScale = barScale;
 
+        // The bars' renderers come from their TexturedQuad's Start, which runs before the next frame.
+        yield return null;
         topBar.renderer.enabled = false;
         bottomBar.renderer.enabled = false;
 

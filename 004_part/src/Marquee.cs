@@ -32,13 +32,13 @@ public class Marquee : MonoBehaviour
     {
         if (_instance != null)
         {
-            _instance.StartShowMessage(Localization.Translate(message));
+            _instance.StartShowMessage(message);
         }
     }
 
     private void StartShowMessage(string message)
     {
-        StartCoroutine(ShowMessageCoroutine(message));
+        StartCoroutine(ShowMessageCoroutine(Localization.Translate(message)));
     }
 
     private IEnumerator ShowMessageCoroutine(string message)

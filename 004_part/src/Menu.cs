@@ -232,6 +232,12 @@ public class Menu : MonoBehaviour
 			_menuPageStack.Push(new SplashScreenMenuPage(this));
 			((MenuPage) _menuPageStack.Peek()).OnFocus();
 		}
+		else if (!_isPauseMenu && LevelManager.Instance().GetPreviousLevel() != null)
+		{
+			// After a level: the browser opens on the next level after a success, else on the same one.
+			Level played = LevelManager.Instance().GetPreviousLevel();
+			ShowLevelBrowser(LevelManager.Instance().LevelSucces ? played._nextLevelName : played._levelName);
+		}
 		
 		if (_isPauseMenu)
 		{

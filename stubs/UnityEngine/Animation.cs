@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's animation types (Animation, AnimationState, WrapMode) and the legacy
 // ParticleEmitter. Nothing moves: a clip has a length, and Animation.isPlaying holds while a clip runs
-// (Once: until its length has passed at its speed; PingPong, ClampForever: until stopped).
+// (Once: until its length has passed at its speed; PingPong, ClampForever: until stopped). Clips carry no
+// curves: while one plays, the bones under the object are held at the pose they had when it first played,
+// written once a frame before LateUpdate as Unity's animation update does.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -86,11 +88,23 @@ namespace UnityEngine
 	public sealed class Animation : Behaviour, IEnumerable
 	{
 		List<AnimationState> _states = new List<AnimationState>();
+		Dictionary<Transform, Quaternion> _pose;
 
-		/// <summary>A copy made by Instantiate gets its own states.</summary>
+		/// <summary>A copy made by Instantiate gets its own states and takes its own pose.</summary>
 		internal override void OnEngineAdded()
 		{
 			_states = _states.ConvertAll(s => s.Copy());
+			_pose = null;
+		}
+
+		/// <summary>Called by the host once a frame before LateUpdate: playing animations write their bones.</summary>
+		internal static void SampleAll()
+		{
+			foreach (Animation a in AllLive<Animation>())
+				if (a.enabled && a._pose != null && a.isPlaying)
+					foreach (var bone in a._pose)
+						if (bone.Key)
+							bone.Key._localRotation = bone.Value;
 		}
 
 		/// <summary>For the host's scene builders; the first clip added is the default one.</summary>
@@ -126,6 +140,13 @@ namespace UnityEngine
 
 		bool Play(AnimationState state)
 		{
+			if (_pose == null)
+			{
+				_pose = new Dictionary<Transform, Quaternion>();
+				foreach (GameObject bone in gameObject.Descendants())
+					if (bone != gameObject)
+						_pose[bone.transform] = bone.transform._localRotation;
+			}
 			foreach (AnimationState other in _states)
 				if (other != state)
 					other.Stop();

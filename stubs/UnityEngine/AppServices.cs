@@ -47,8 +47,8 @@ namespace UnityEngine
 
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		public static string persistentDataPath { get { return _persistentDataPath; } }
-		/// <summary>No network here.</summary>
-		public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+		/// <summary>No network here, but the online services' stand-ins answer: reachable (Unity's ReachableViaLocalAreaNetwork, 2).</summary>
+		public static NetworkReachability internetReachability { get { return (NetworkReachability)2; } }
 		public static bool isLoadingLevel { get { return _isLoadingLevel; } }
 		public static int loadedLevel { get { return _loadedLevel; } }
 

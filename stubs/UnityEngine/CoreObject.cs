@@ -123,9 +123,13 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			if (type == typeof(GameObject))
-				return GameObject.All.Where(g => g.activeInHierarchy).Cast<Object>().ToArray();
-			return AllLive<Component>().Where(c => type.IsInstanceOfType(c)).Cast<Object>().ToArray();
+			// As in Unity, the array is of the asked type, so `as LoadingScreen[]` works.
+			Object[] found = type == typeof(GameObject)
+				? GameObject.All.Where(g => g.activeInHierarchy).ToArray()
+				: AllLive<Component>().Where(c => type.IsInstanceOfType(c)).ToArray();
+			Array typed = Array.CreateInstance(type, found.Length);
+			Array.Copy(found, typed, found.Length);
+			return (Object[])typed;
 		}
 
 		internal static IEnumerable<T> AllLive<T>() where T : Component

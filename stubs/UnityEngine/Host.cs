@@ -222,6 +222,7 @@ namespace UnityEngine
 			ResumeCoroutines(c => c._yieldFrame < Time.frameCount && (c._waitFor == null
 				|| c._waitFor is WaitForSeconds && Time.time >= c._resumeTime - 0.0001f));
 			RunInvokes();
+			Animation.SampleAll();
 			ForEachBehaviour("LateUpdate");
 			Renderer.UpdateVisibility();
 			Drawn.Clear();
@@ -242,6 +243,20 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Behaviours.ToArray())
 			{
 				if (!mb._started && mb._awoken && mb.enabled && !mb.IsDestroyed && mb.gameObject.activeInHierarchy)
+				{
+					mb._started = true;
+					mb.Call("Start");
+				}
+			}
+		}
+
+		/// <summary>Starts the object's scripts that have not started yet: the engine starts a script before its first callback.</summary>
+		internal static void StartScripts(GameObject go)
+		{
+			foreach (Component c in go._components.ToArray())
+			{
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb != null && !mb._started && mb._awoken && mb.enabled && !mb.IsDestroyed && go.activeInHierarchy)
 				{
 					mb._started = true;
 					mb.Call("Start");

@@ -437,9 +437,9 @@ namespace UnityEngine
 					bb.transform.position += contact.reverse * (least * share);
 			}
 			if (dynA)
-				ba.velocity = Stop(ba.velocity, contact.normal);
+				ba.velocity = Stop(ba.velocity, contact.normal, ba.freezeRotation);
 			if (dynB)
-				bb.velocity = Stop(bb.velocity, contact.reverse);
+				bb.velocity = Stop(bb.velocity, contact.reverse, bb.freezeRotation);
 			// The point lies in the middle of the touching faces, on the face between the two boxes.
 			boxA = a.bounds;
 			boxB = b.bounds;
@@ -456,11 +456,24 @@ namespace UnityEngine
 			return System.Math.Min(Axis(a.max, k) - shiftA, Axis(b.max, k) - shiftB) - System.Math.Max(Axis(a.min, k) - shiftA, Axis(b.min, k) - shiftB);
 		}
 
-		/// <summary>The velocity without its part against the normal (moving into the other collider).</summary>
-		static Vector3 Stop(Vector3 velocity, Vector3 normal)
+		/// <summary>Sliding friction of the default material (PhysX: 0.6).</summary>
+		const float Friction = 0.6f;
+
+		/// <summary>
+		/// The velocity without its part against the normal (moving into the other collider). A body that
+		/// cannot rotate slides: its speed along the contact loses friction times the speed stopped, so it
+		/// comes to rest on a floor; a free body would roll on (the stand-in does not turn it) and keeps it.
+		/// </summary>
+		static Vector3 Stop(Vector3 velocity, Vector3 normal, bool slides)
 		{
 			float into = Vector3.Dot(velocity, normal);
-			return into < 0f ? velocity - normal * into : velocity;
+			if (into >= 0f)
+				return velocity;
+			if (!slides)
+				return velocity - normal * into;
+			Vector3 slide = velocity - normal * into;
+			float speed = slide.magnitude;
+			return speed > 0f ? slide * (System.Math.Max(0f, speed + Friction * into) / speed) : slide;
 		}
 
 		/// <summary>Each side gets the other's Collider (triggers) or Collision, on its own object and on its body's object.</summary>

@@ -79,7 +79,10 @@ namespace UnityEngine
 					r.gameObject.SendMessage("OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
 			foreach (Renderer r in now)
 				if (!before.Contains(r) && r)
+				{
+					Host.StartScripts(r.gameObject);
 					r.gameObject.SendMessage("OnBecameVisible", SendMessageOptions.DontRequireReceiver);
+				}
 		}
 	}
 
