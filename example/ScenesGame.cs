@@ -80,7 +80,6 @@ public static partial class Scenes
 		Child(player, "Backpack").transform.localPosition = new Vector3(-0.3f, 0f, 0.1f);
 		Child(player, "TrailWind");
 		NinjaController ninja = player.AddComponent<NinjaController>();
-		player.AddComponent<PlayerProgress>();
 		ninja.Shuriken = Shuriken(prefabs);
 		ninja.FX_HitEnemy = Prefab(prefabs, "FX_HitEnemy");
 		ninja.FX_HitEnemySword = Prefab(prefabs, "FX_HitEnemySword");

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -422,7 +421,7 @@ public class EnemyItemTests : EngineTest
 		rocket.AddComponent<ItemEquip>().SFX_Equip = Scenes.Clip("SFX_Equip");
 		ParticleEmitter flame = At(rocket, "Flame", 0f, 0f).AddComponent<ParticleEmitter>();
 		Propeller propeller = rocket.AddComponent<Propeller>();
-		propeller.FuelTime = 0.4f;
+		propeller.FuelTime = 0.15f;
 		propeller.FX_Destroyed = new[] { Prefab("FX_RocketBurnt") };
 		propeller.SFX_Destroyed = Scenes.Clip("SFX_RocketBurnt");
 		Host.Wait(0.1f);
@@ -466,8 +465,8 @@ public class EnemyItemTests : EngineTest
 		Pickup(_world, "Coin", 1f, "PickedCoin").gameObject.AddComponent<CountedPickup>();
 		Pickup(_world, "GoldMask", -1f, "PickedMask").gameObject.AddComponent<CountedPickup>().CountedType = CountedObjectType.maskgold;
 		Ninja.SendMessage("KilledEnemy", Crab(8f).gameObject);
-		Ninja.SendMessage("OutOfWorld", 0f);
 		Host.Wait(0.2f);
+		Ninja.SendMessage("OutOfWorld", 0f);
 		ObjectCounterManager.SaveAll();
 		Assert.Equal(1, ObjectCounterManager.GetRecord(CountedObjectType.coin, "level1-1"));
 		Assert.Equal(1, ObjectCounterManager.GetRecord(CountedObjectType.maskgold, "level1-1"));
