@@ -4,6 +4,7 @@
 //   key NAME   a KeyCode (or Unity key name) pressed for one frame
 //   wait N     N frames
 //   quit
+// Started with a scene name (e.g. Intro), it starts there instead of the menu.
 using System;
 using System.IO;
 using System.Linq;
@@ -15,7 +16,8 @@ public static class Program
 	{
 		Host.Reset(Path.Combine(AppContext.BaseDirectory, "save"));
 		Scenes.Register();
-		Host.StartScene("NotificationScene");
+		// The menu scene, or the scene named on the command line (Intro: the first scene of the build).
+		Host.StartScene(args.Length > 0 ? args[0] : "NotificationScene");
 		int logged = 0;
 		Host.Step();
 		Print(ref logged);
@@ -58,5 +60,11 @@ public static class Program
 		// A button is drawn as its texture under an invisible GUI.Button of the same rect.
 		var buttons = Host.Drawn.Where(d => d.Kind == "Button").Select(b => Host.Drawn.LastOrDefault(t => t.Kind == "Texture" && t.X == b.X && t.Y == b.Y)?.Text + " (" + b.X + "," + b.Y + " " + b.Width + "x" + b.Height + ")");
 		Console.WriteLine("buttons: " + string.Join(", ", buttons));
+		// Pictures with no button over them (a loading screen, game over) and the texts shown in the
+		// world (the HUD, the level's messages, the credits).
+		var pictures = Host.Drawn.Where(t => t.Kind == "Texture" && !Host.Drawn.Exists(b => b.Kind == "Button" && b.X == t.X && b.Y == t.Y));
+		Console.WriteLine("pictures: " + string.Join(", ", pictures.Select(p => p.Text)));
+		var texts = UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>().Where(t => t.renderer.enabled && t.text != "");
+		Console.WriteLine("texts: " + string.Join(" | ", texts.Select(t => t.text)));
 	}
 }

@@ -7,7 +7,21 @@ public static partial class Scenes
 {
 	static partial void RegisterGameScenes()
 	{
-		Host.AddScene(4, "GameManager", () => Build(GameManagerScene));
+		Host.AddScene(4, "GameManager", () => Build(() => { PauseMenuObject(); GameManagerScene(); }));
+	}
+
+	/// <summary>
+	/// The loaded scene's pause menu, which hides itself 2 s after it starts. Apart from
+	/// GameManagerScene: a menu started at boot (a GameManager built without the level flow) shows
+	/// the splash page. Built first, so that its page, which takes Escape as Resume, updates before
+	/// the ninja's controls open it on an Escape.
+	/// </summary>
+	public static void PauseMenuObject()
+	{
+		Menu menu = Root("PauseMenu").AddComponent<Menu>();
+		menu._isPauseMenu = true;
+		FillMenu(menu);
+		menu.gameObject.AddComponent<LocalizedMenu>();
 	}
 
 	/// <summary>
@@ -37,6 +51,12 @@ public static partial class Scenes
 		GameObject energy = Child(energyFrame, "HUD_Energy");
 		energy.AddComponent<MeshRenderer>();
 		GameObject pausePanel = Child(bottomRight.gameObject, "HUD_PauseMenu");
+		// The pause button on its panel (layer 8: touches pick buttons).
+		GameObject pauseButton = Child(pausePanel, "ButtonPause");
+		pauseButton.layer = 8;
+		pauseButton.transform.localPosition = new Vector3(-1f, 2.5f, 0f);
+		pauseButton.AddComponent<BoxCollider>().isTrigger = true;
+		pauseButton.AddComponent<PauseMenuButton>();
 		NinjaHUDController hudController = hud.AddComponent<NinjaHUDController>();
 		hudController.HUD_Coin = coins;
 		hudController.HUD_Score = score;

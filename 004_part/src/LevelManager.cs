@@ -286,6 +286,11 @@ public class LevelManager : MonoBehaviour
 		yield return new WaitForSeconds(0.25f);
 		if (bootNotifications) {
 			Application.LoadLevel("NotificationScene");
+			// The menu comes out from under the loading screen, as a level does.
+			while(Application.isLoadingLevel) {
+				yield return new WaitForFixedUpdate();
+			}
+			HideLoadingScreen();
 		}
 	}
 

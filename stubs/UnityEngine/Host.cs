@@ -245,8 +245,24 @@ namespace UnityEngine
 				if (!mb._started && mb._awoken && mb.enabled && !mb.IsDestroyed && mb.gameObject.activeInHierarchy)
 				{
 					mb._started = true;
-					mb.Call("Start");
+					CallLogged(mb, "Start");
 				}
+			}
+		}
+
+		/// <summary>
+		/// An engine callback: as in Unity, an exception it throws is logged and the frame goes on
+		/// with the other scripts.
+		/// </summary>
+		static void CallLogged(MonoBehaviour mb, string message)
+		{
+			try
+			{
+				mb.Call(message);
+			}
+			catch (Exception e)
+			{
+				Debug.LogError(e.GetType().Name + ": " + e.Message + " (" + mb.GetType().Name + "." + message + ")");
 			}
 		}
 
@@ -268,7 +284,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in Behaviours.ToArray())
 				if (mb._started && mb.enabled && !mb.IsDestroyed && mb.gameObject.activeInHierarchy)
-					mb.Call(message);
+					CallLogged(mb, message);
 		}
 
 		// ---------------------------------------------------------------- coroutines
