@@ -114,7 +114,7 @@ public static partial class Scenes
 		Place(world, "EndLevel", 30f, 0f).AddComponent<EndLevelTrigger>()._delay = 1f;
 	}
 
-	static GameObject Place(GameObject parent, string name, float x, float y)
+	public static GameObject Place(GameObject parent, string name, float x, float y)
 	{
 		GameObject go = Child(parent, name);
 		go.transform.localPosition = new Vector3(x, y, 0f);
@@ -122,7 +122,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>A crab (tag Enemy, layer 9: a target of attacks) with the bones and clips CrabController uses.</summary>
-	static void Crab(GameObject world, GameObject prefabs, float x)
+	public static CrabController Crab(GameObject world, GameObject prefabs, float x)
 	{
 		GameObject crab = Place(world, "Crab", x, 0f);
 		crab.tag = "Enemy";
@@ -143,5 +143,6 @@ public static partial class Scenes
 		controller.FX_Die = new[] { Prefab(prefabs, "FX_CrabDie") };
 		controller.SFX_Hit = new[] { Clip("SFX_CrabHit", 0.3f) };
 		controller.SFX_Dead = Clip("SFX_CrabDead", 0.5f);
+		return controller;
 	}
 }

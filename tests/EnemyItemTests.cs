@@ -31,41 +31,16 @@ public class EnemyItemTests : EngineTest
 		return Scenes.Child(_prefabs, name).transform;
 	}
 
-	static GameObject At(GameObject parent, string name, float x, float y)
-	{
-		GameObject go = Scenes.Child(parent, name);
-		go.transform.localPosition = new Vector3(x, y, 0f);
-		return go;
-	}
-
 	CrabController Crab(float x, float scale = 1f)
 	{
-		GameObject crab = At(_world, "Crab", x, 0f);
-		crab.tag = "Enemy";
-		crab.layer = 9;
+		CrabController crab = Scenes.Crab(_world, _prefabs, x);
 		crab.transform.localScale = new Vector3(scale, scale, 1f);
-		Animation animation = crab.AddComponent<Animation>();
-		foreach (string clip in new[] { "Idle", "Walk", "ReceiveSmall", "ReceiveBig", "Attack" })
-			animation.AddClip(clip, 1f);
-		crab.AddComponent<Rigidbody>().freezeRotation = true;
-		crab.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 1f);
-		GameObject body = At(crab, "Body", 0f, 0f);
-		body.AddComponent<MeshRenderer>();
-		At(At(body, "ArmR", 0f, 0f), "ClawR", 1f, 0f);
-		At(At(body, "ArmL", 0f, 0f), "ClawL", -1f, 0f);
-		At(body, "PattesB", 0f, -0.5f);
-		At(body, "Head", 0f, 0.5f);
-		CrabController controller = crab.AddComponent<CrabController>();
-		controller.FX_HitEnemy = Prefab("FX_CrabHit");
-		controller.FX_Die = new[] { Prefab("FX_CrabDie") };
-		controller.SFX_Hit = new[] { Scenes.Clip("SFX_CrabHit") };
-		controller.SFX_Dead = Scenes.Clip("SFX_CrabDead");
-		return controller;
+		return crab;
 	}
 
 	ArcherController Archer(float x, params Transform[] targets)
 	{
-		GameObject archer = At(_world, "Archer", x, 0.5f);
+		GameObject archer = Scenes.Place(_world, "Archer", x, 0.5f);
 		archer.tag = "Enemy";
 		archer.layer = 9;
 		Animation animation = archer.AddComponent<Animation>();
@@ -74,8 +49,8 @@ public class EnemyItemTests : EngineTest
 		animation["Idle"].wrapMode = animation["Aiming"].wrapMode = WrapMode.ClampForever;
 		archer.AddComponent<Rigidbody>();
 		archer.AddComponent<CapsuleCollider>();
-		GameObject torso = At(At(At(archer, "Base", 0f, 0f), "Pelvis", 0f, 0f), "Torso", 0f, 0.5f);
-		At(At(At(torso, "ForeArmL", 0f, 0f), "HandL", 0f, 0f), "Bow", 1.5f, 0f);
+		GameObject torso = Scenes.Place(Scenes.Place(Scenes.Place(archer, "Base", 0f, 0f), "Pelvis", 0f, 0f), "Torso", 0f, 0.5f);
+		Scenes.Place(Scenes.Place(Scenes.Place(torso, "ForeArmL", 0f, 0f), "HandL", 0f, 0f), "Bow", 1.5f, 0f);
 		ArcherController controller = archer.AddComponent<ArcherController>();
 		controller.Targets = targets;
 		controller.FX_HitEnemy = Prefab("FX_ArcherHit");
@@ -108,7 +83,7 @@ public class EnemyItemTests : EngineTest
 	/// <summary>A pickup the ninja sees: a renderer on screen, its message and value, counted when given a type.</summary>
 	Transform Pickup(GameObject parent, string name, float x, string message, bool closeUp = false, string caption = "")
 	{
-		GameObject item = parent == null ? Prefab(name).gameObject : At(parent, name, x, 0f);
+		GameObject item = parent == null ? Prefab(name).gameObject : Scenes.Place(parent, name, x, 0f);
 		item.AddComponent<MeshRenderer>();
 		ItemPickup pickup = item.AddComponent<ItemPickup>();
 		pickup.Message = message;
@@ -213,7 +188,7 @@ public class EnemyItemTests : EngineTest
 	public void ArcherShootsFromHisTargetGrowsSplitsAndDisappears()
 	{
 		Level();
-		ArcherController archer = Archer(4f, At(_world, "Target", 0f, 0f).transform);
+		ArcherController archer = Archer(4f, Scenes.Place(_world, "Target", 0f, 0f).transform);
 		archer.GrowingFactor = 1.5f;
 		archer.split = 2;
 		archer.ReceiveMax = 2;
@@ -242,7 +217,7 @@ public class EnemyItemTests : EngineTest
 		ArcherController archer = Archer(6f);
 		archer.ReceiveMax = 3;
 		archer.Disappearing = false;
-		At(_world, "Tower", 12f, 3f).AddComponent<Tower>();
+		Scenes.Place(_world, "Tower", 12f, 3f).AddComponent<Tower>();
 		Host.Step();
 		archer.SendMessage("ReceiveHit", Hit(1f));
 		Host.Wait(1.3f);
@@ -261,8 +236,8 @@ public class EnemyItemTests : EngineTest
 	public void CannonLobsBouldersThatRestAsPlatformsThenBurst()
 	{
 		Level();
-		GameObject cannon = At(_world, "Cannon", 3f, 0.5f);
-		At(cannon, "Bouche", 0f, 0.5f);
+		GameObject cannon = Scenes.Place(_world, "Cannon", 3f, 0.5f);
+		Scenes.Place(cannon, "Bouche", 0f, 0.5f);
 		Transform boulder = Prefab("Boulder");
 		boulder.gameObject.layer = 10;
 		boulder.gameObject.AddComponent<Rigidbody>();
@@ -271,7 +246,7 @@ public class EnemyItemTests : EngineTest
 		controller.Boulder = boulder;
 		controller.FX_Shoot = new[] { Prefab("FX_Shoot"), Prefab("FX_Burst") };
 		controller.SFX_Shoot = Scenes.Clip("SFX_Cannon");
-		controller.Targets = new[] { At(_world, "Far", 20f, 0f).transform, At(_world, "Near", 2f, 0f).transform };
+		controller.Targets = new[] { Scenes.Place(_world, "Far", 20f, 0f).transform, Scenes.Place(_world, "Near", 2f, 0f).transform };
 		controller.ShootingDelay = 5f;
 		controller.BoulderLife = 3f;
 
@@ -293,7 +268,7 @@ public class EnemyItemTests : EngineTest
 	{
 		Level();
 		Transform arrowPrefab = Arrow();
-		GameObject enemy = At(_world, "Enemy", 6f, 0f);
+		GameObject enemy = Scenes.Place(_world, "Enemy", 6f, 0f);
 		enemy.layer = 9;
 		enemy.AddComponent<BoxCollider>();
 
@@ -334,7 +309,7 @@ public class EnemyItemTests : EngineTest
 		Assert.True(stuck == null);
 
 		// A trap hurts the ninja: its effect and sound, and he recoils upward.
-		GameObject trap = At(_world, "Trap", 0.5f, 0f);
+		GameObject trap = Scenes.Place(_world, "Trap", 0.5f, 0f);
 		trap.layer = 10;
 		trap.AddComponent<BoxCollider>();
 		Trap spikes = trap.AddComponent<Trap>();
@@ -381,12 +356,12 @@ public class EnemyItemTests : EngineTest
 	{
 		Level();
 		Transform coin = Pickup(null, "Coin", 0f, "PickedCoin");
-		GameObject machine = At(_world, "SlotMachine", 3f, 1f);
+		GameObject machine = Scenes.Place(_world, "SlotMachine", 3f, 1f);
 		SlotMachine slots = machine.AddComponent<SlotMachine>();
 		slots.Items = new[] { coin };
 		slots.MaxItems = 2;
 		slots.SFX_Give = Scenes.Clip("SFX_Give");
-		Crate(At(_world, "Crate", -3f, 0f), 2).Item = coin;
+		Crate(Scenes.Place(_world, "Crate", -3f, 0f), 2).Item = coin;
 		Host.Wait(0.2f);
 		machine.SendMessage("ReceiveHit", Hit(3f));
 		GameObject.Find("Crate").SendMessage("ReceiveHit", Hit(1f));
@@ -404,10 +379,10 @@ public class EnemyItemTests : EngineTest
 	/// <summary>Equipment: a kinematic body whose "Collider" child is the trigger the ninja touches.</summary>
 	static GameObject Equipment(GameObject parent, string name, Vector3 position)
 	{
-		GameObject item = At(parent, name, 0f, 0f);
+		GameObject item = Scenes.Place(parent, name, 0f, 0f);
 		item.transform.position = position;
 		item.AddComponent<Rigidbody>().isKinematic = true;
-		At(item, "Collider", 0f, 0f).AddComponent<BoxCollider>().isTrigger = true;
+		Scenes.Place(item, "Collider", 0f, 0f).AddComponent<BoxCollider>().isTrigger = true;
 		return item;
 	}
 
@@ -419,7 +394,7 @@ public class EnemyItemTests : EngineTest
 		Transform backpack = Ninja.transform.Find("Backpack");
 		GameObject rocket = Equipment(_world, "Rocket", Ninja.transform.position);
 		rocket.AddComponent<ItemEquip>().SFX_Equip = Scenes.Clip("SFX_Equip");
-		ParticleEmitter flame = At(rocket, "Flame", 0f, 0f).AddComponent<ParticleEmitter>();
+		ParticleEmitter flame = Scenes.Place(rocket, "Flame", 0f, 0f).AddComponent<ParticleEmitter>();
 		Propeller propeller = rocket.AddComponent<Propeller>();
 		propeller.FuelTime = 0.15f;
 		propeller.FX_Destroyed = new[] { Prefab("FX_RocketBurnt") };
@@ -516,13 +491,13 @@ public class EnemyItemTests : EngineTest
 	{
 		Level();
 		Host.Wait(0.2f);
-		GameObject pit = At(_world, "Pit", 6f, 0f);
+		GameObject pit = Scenes.Place(_world, "Pit", 6f, 0f);
 		pit.transform.localScale = new Vector3(4f, 1f, 1f);
 		pit.AddComponent<BoxCollider>().isTrigger = true;
 		pit.AddComponent<MessageTrigger>();
-		GameObject enemy = At(_world, "Enemy", 5f, 3f);
-		GameObject crate = At(_world, "Crate", 7f, 3f);
-		GameObject plank = At(_world, "Plank", 6f, 3f);
+		GameObject enemy = Scenes.Place(_world, "Enemy", 5f, 3f);
+		GameObject crate = Scenes.Place(_world, "Crate", 7f, 3f);
+		GameObject plank = Scenes.Place(_world, "Plank", 6f, 3f);
 		foreach (GameObject go in new[] { enemy, crate, plank })
 		{
 			go.AddComponent<Rigidbody>();

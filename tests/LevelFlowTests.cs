@@ -41,13 +41,6 @@ public class LevelFlowTests : MenuTest
 		Ninja.SendMessage("SetNewPosition", GameObject.Find(name).transform.position);
 	}
 
-	/// <summary>A tap on a point of the world, in GUI coordinates.</summary>
-	static void TapAt(Vector3 world)
-	{
-		Vector3 screen = Camera.main.WorldToScreenPoint(world);
-		Host.Tap(screen.x, Screen.height - screen.y);
-	}
-
 	// ---------------------------------------------------------------- the jobs
 
 	[Fact]

@@ -51,19 +51,6 @@ public class PlayerTests : EngineTest
 
 	Vector3 Pos { get { return _ninja.transform.position; } }
 
-	/// <summary>A world point in the GUI coordinates the host taps in.</summary>
-	static Vector2 Gui(Vector3 world)
-	{
-		Vector3 screen = Camera.main.WorldToScreenPoint(world);
-		return new Vector2(screen.x, Screen.height - screen.y);
-	}
-
-	void TapAt(Vector3 world)
-	{
-		Vector2 gui = Gui(world);
-		Host.Tap(gui.x, gui.y);
-	}
-
 	static string Text(string name)
 	{
 		return GameObject.Find(name).GetComponent<TextMesh>().text;
@@ -387,12 +374,12 @@ public class Part1Tests : EngineTest
 		var crate = new GameObject("Crate");
 		crate.AddComponent<BoxCollider>();
 		crate.transform.position = new Vector3(2f, 1f, 0f);
-		Vector3 screen = Camera.main.WorldToScreenPoint(crate.transform.position);
-		Host.SetTouches(TouchPhase.Began, new Vector2(screen.x, Screen.height - screen.y), new Vector2(10f, 10f));
+		Vector2 touch = Gui(crate.transform.position);
+		Host.SetTouches(TouchPhase.Began, touch, new Vector2(10f, 10f));
 		Host.Step();
 		Assert.Equal(crate.transform, picker.picked[0]);
 		Assert.Null(picker.picked[1]);
-		Host.SetTouches(TouchPhase.Ended, new Vector2(screen.x, Screen.height - screen.y));
+		Host.SetTouches(TouchPhase.Ended, touch);
 		Host.Step();
 		Assert.Null(picker.picked[0]);
 	}

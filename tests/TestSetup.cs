@@ -12,6 +12,20 @@ public abstract class EngineTest
 		Host.Reset();
 	}
 
+	/// <summary>A world point in the GUI coordinates the host taps in, through the main camera.</summary>
+	protected static Vector2 Gui(Vector3 world)
+	{
+		Vector3 screen = Camera.main.WorldToScreenPoint(world);
+		return new Vector2(screen.x, Screen.height - screen.y);
+	}
+
+	/// <summary>A tap on a point of the world.</summary>
+	protected static void TapAt(Vector3 world)
+	{
+		Vector2 gui = Gui(world);
+		Host.Tap(gui.x, gui.y);
+	}
+
 	protected static bool Logged(string text)
 	{
 		return Host.Log.Exists(l => l.Contains(text));
