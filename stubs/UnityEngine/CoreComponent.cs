@@ -19,13 +19,13 @@ namespace UnityEngine
 
 		public Transform transform { get { return _gameObject._transform; } }
 		public GameObject gameObject { get { return _gameObject; } }
-		public Renderer renderer { get { return GetComponent(typeof(Renderer)) as Renderer; } }
-		public Rigidbody rigidbody { get { return GetComponent(typeof(Rigidbody)) as Rigidbody; } }
-		public Collider collider { get { return GetComponent(typeof(Collider)) as Collider; } }
-		public Animation animation { get { return GetComponent(typeof(Animation)) as Animation; } }
-		public AudioSource audio { get { return GetComponent(typeof(AudioSource)) as AudioSource; } }
-		public Camera camera { get { return GetComponent(typeof(Camera)) as Camera; } }
-		public ParticleEmitter particleEmitter { get { return GetComponent(typeof(ParticleEmitter)) as ParticleEmitter; } }
+		public Renderer renderer { get { return _gameObject.renderer; } }
+		public Rigidbody rigidbody { get { return _gameObject.rigidbody; } }
+		public Collider collider { get { return _gameObject.collider; } }
+		public Animation animation { get { return _gameObject.animation; } }
+		public AudioSource audio { get { return _gameObject.audio; } }
+		public Camera camera { get { return _gameObject.camera; } }
+		public ParticleEmitter particleEmitter { get { return _gameObject.particleEmitter; } }
 		public string tag { get { return _gameObject.tag; } }
 
 		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
@@ -119,11 +119,6 @@ namespace UnityEngine
 			found = list.ToArray();
 			_methods[(type, name)] = found;
 			return found;
-		}
-
-		internal bool HasMethod(string name)
-		{
-			return FindMethods(GetType(), name).Length > 0;
 		}
 
 		internal bool Call(string name)
