@@ -23,7 +23,7 @@ public static partial class Scenes
 	static partial void RegisterMenuScenes();
 	/// <summary>GameManager (id 4): the player, camera and HUD: ScenesGame.cs.</summary>
 	static partial void RegisterGameScenes();
-	/// <summary>The placeholder level that serves every level id: ScenesLevel.cs.</summary>
+	/// <summary>The placeholder level that serves every level id: ScenesLevel.cs; the story levels' additions: ScenesStory.cs.</summary>
 	static partial void RegisterLevelScenes();
 
 	/// <summary>

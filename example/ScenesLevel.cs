@@ -24,7 +24,7 @@ public static partial class Scenes
 		Host.AddScene(22, "LoadingGeisha", () => Build(() => LoadingScene("loadingGeisha")));
 		Host.AddScene(23, "LoadingOldDude", () => Build(() => LoadingScene("loadingOldDude")));
 		foreach (var level in _levels)
-			Host.AddScene(level.id, level.name, () => Build(LevelScene));
+			Host.AddScene(level.id, level.name, () => Build(() => Story(level.name, LevelScene())));
 	}
 
 	/// <summary>A loading scene: its full-screen picture, kept over the next scene until faded out.</summary>
@@ -81,7 +81,7 @@ public static partial class Scenes
 	/// The placeholder level under its WorldRoot: ground from x = -6 to 40 over a pit that costs a life,
 	/// the "StartPoint" at the origin, three coins, a crab and the EndLevelTrigger at x = 30.
 	/// </summary>
-	public static void LevelScene()
+	public static GameObject LevelScene()
 	{
 		GameObject world = Root("World");
 		world.AddComponent<WorldRoot>();
@@ -112,6 +112,7 @@ public static partial class Scenes
 
 		Crab(world, prefabs, 14f);
 		Place(world, "EndLevel", 30f, 0f).AddComponent<EndLevelTrigger>()._delay = 1f;
+		return world;
 	}
 
 	public static GameObject Place(GameObject parent, string name, float x, float y)

@@ -6,14 +6,6 @@ using Xunit;
 /// <summary>The level flow (issue 6): from the menu into the placeholder level and back, game over, pause, story levels, credits, intro.</summary>
 public class LevelFlowTests : MenuTest
 {
-	static GameObject Ninja { get { return GameObject.FindWithTag("Player"); } }
-
-	static string Message()
-	{
-		GameObject message = GameObject.Find("Message");
-		return message == null ? null : message.GetComponent<TextMesh>().text;
-	}
-
 	static bool Loading()
 	{
 		return Host.Drawn.Exists(d => d.Kind == "Texture" && d.Text.StartsWith("loading"));
@@ -22,23 +14,6 @@ public class LevelFlowTests : MenuTest
 	static int Status(string level)
 	{
 		return PlayerPrefs.GetInt(level + "_levelStatus");
-	}
-
-	/// <summary>From the menu, the level as the browser starts it, until the ninja has control.</summary>
-	static void Play(string level)
-	{
-		// As for a player who got there: the levels before it completed.
-		foreach (string done in new[] { "tutorial", "garden1" }.TakeWhile(l => l != level))
-			PlayerPrefs.SetInt(done + "_levelStatus", (int)LevelStatus.completed);
-		PlayerPrefs.SetInt(level + "_levelStatus", (int)LevelStatus.unlocked);
-		StartMenu();
-		LevelManager.Instance().LoadLevel(level);
-		Host.Wait(5f);
-	}
-
-	static void MoveTo(string name)
-	{
-		Ninja.SendMessage("SetNewPosition", GameObject.Find(name).transform.position);
 	}
 
 	// ---------------------------------------------------------------- the jobs

@@ -28,10 +28,10 @@ public abstract class MenuTest : EngineTest
 		return Host.Drawn.Exists(d => d.Kind == "Texture" && d.Text == texture);
 	}
 
-	/// <summary>Taps the middle of the drawn texture (a button lies under each).</summary>
+	/// <summary>Taps the middle of the drawn texture (a button lies under each) or of the button that shows it.</summary>
 	protected static void Press(string texture, int framesAfter = PageChange)
 	{
-		Host.Draw t = Host.Drawn.Last(d => d.Kind == "Texture" && d.Text == texture);
+		Host.Draw t = Host.Drawn.Last(d => (d.Kind == "Texture" || d.Kind == "Button") && d.Text == texture);
 		Host.Tap(t.X + t.Width / 2, t.Y + t.Height / 2);
 		Host.Step(framesAfter);
 	}
@@ -40,6 +40,46 @@ public abstract class MenuTest : EngineTest
 	{
 		Host.PressKey(key);
 		Host.Step(1 + framesAfter);
+	}
+
+	/// <summary>A swipe from right to left across the screen, then time for the slides to settle.</summary>
+	protected static void Swipe()
+	{
+		Host.SetTouches(TouchPhase.Began, new Vector2(300, 100));
+		Host.Step();
+		for (float x = 260; x >= 60; x -= 40)
+		{
+			Host.SetTouches(TouchPhase.Moved, new Vector2(x, 100));
+			Host.Step();
+		}
+		Host.SetTouches(TouchPhase.Ended, new Vector2(60, 100));
+		Host.Step(60);
+	}
+
+	/// <summary>The marquee's text.</summary>
+	protected static string Message()
+	{
+		GameObject message = GameObject.Find("Message");
+		return message == null ? null : message.GetComponent<TextMesh>().text;
+	}
+
+	protected static GameObject Ninja { get { return GameObject.FindWithTag("Player"); } }
+
+	/// <summary>From the menu, the level as the browser starts it, until the ninja has control.</summary>
+	protected static void Play(string level)
+	{
+		// As for a player who got there: the levels before it completed.
+		foreach (string done in new[] { "tutorial", "garden1" }.TakeWhile(l => l != level))
+			PlayerPrefs.SetInt(done + "_levelStatus", (int)LevelStatus.completed);
+		PlayerPrefs.SetInt(level + "_levelStatus", (int)LevelStatus.unlocked);
+		StartMenu();
+		LevelManager.Instance().LoadLevel(level);
+		Host.Wait(5f);
+	}
+
+	protected static void MoveTo(string name)
+	{
+		Ninja.SendMessage("SetNewPosition", GameObject.Find(name).transform.position);
 	}
 
 	/// <summary>Records of level1-1 as a played level leaves them, and the levels up to it unlocked.</summary>
@@ -133,19 +173,6 @@ public class MainMenuTests : MenuTest
 		Press("buttonBack");
 		Swipe();
 		Assert.Contains("Once upon a time...", Host.Labels);
-	}
-
-	static void Swipe()
-	{
-		Host.SetTouches(TouchPhase.Began, new Vector2(300, 100));
-		Host.Step();
-		for (float x = 260; x >= 60; x -= 40)
-		{
-			Host.SetTouches(TouchPhase.Moved, new Vector2(x, 100));
-			Host.Step();
-		}
-		Host.SetTouches(TouchPhase.Ended, new Vector2(60, 100));
-		Host.Step(60);
 	}
 
 	[Fact]

@@ -1,0 +1,146 @@
+// The story levels (and the tutorial's sign): the placeholder level (ScenesLevel.cs) with what each story script looks up by name,
+// its characters, effects, story walls, gate and slideshows, and the ScriptDetectors that start its
+// scripts as the ninja walks in. Each detector carries its own copy of the level's story script, since
+// SendMessage reaches only the detector's object. Blank placeholders stand in for art.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static readonly Dictionary<string, Action<GameObject>> _stories = new Dictionary<string, Action<GameObject>>
+	{
+		{ "tutorial", Tutorial },
+		{ "garden1", Garden1 },
+		{ "garden2", world => Garden<Garden2_Story>(world, "IngredientLeaf", "IngredientSake", "IngredientPoison") },
+		{ "garden3", world => Garden<Garden3_Story>(world, "IngredientStoneHeart", "IngredientVolcanoStone", "IngredientWater") },
+		{ "garden4", Garden4 },
+		{ "EclipseFinal", EclipseFinal },
+	};
+
+	/// <summary>The story of a level built by LevelScene, if it has one.</summary>
+	public static void Story(string level, GameObject world)
+	{
+		Action<GameObject> story;
+		if (_stories.TryGetValue(level, out story))
+			story(world);
+	}
+
+	/// <summary>The tutorial's sign of the controls: the touch or the pad picture, in the current language.</summary>
+	static void Tutorial(GameObject world)
+	{
+		GameObject sign = Place(world, "ControlsSign", 3f, 3f);
+		sign.AddComponent<MeshRenderer>().material.mainTexture = Tex("controlsTouch");
+		GamePadMaterial pad = sign.AddComponent<GamePadMaterial>();
+		pad.nonGamePadTexture = Tex("controlsTouch");
+		pad.gamePadTexture = Tex("controlsPad");
+		sign.AddComponent<LocalizedMaterialAsset>();
+	}
+
+	/// <summary>The intro at x = 2 opens its wall at 4; the transformation at 17 its wall at 19 and the gate at 24.</summary>
+	static void Garden1(GameObject world)
+	{
+		Detector<Garden1_IntroStory>(world, "IntroScript", 2f);
+		Wall(world, "StoryWallIntroduction", 4f);
+		Characters(world, "Geisha", "Statue", "OldMaster");
+		Effects(world, "FX_FallingGreenEnergy", "FX_GreenEnergy", "FX_Disappear");
+		world.transform.Find("FX_FallingGreenEnergy").localPosition = new Vector3(9f, 15f, 0f);
+		Detector<Garden1_IntroStory>(world, "TransformationScript", 17f);
+		Wall(world, "StoryWallTransformation", 19f);
+		Gate();
+		Slideshows("SlideshowSpell", "SlideshowStory");
+	}
+
+	/// <summary>Garden2 and Garden3: the entry at x = 2 and the mixing at 17, with the three ingredients of the level.</summary>
+	static void Garden<T>(GameObject world, params string[] ingredients) where T : MonoBehaviour
+	{
+		Detector<T>(world, "EntryScript", 2f);
+		Wall(world, "EntryStoryWall", 4f);
+		Characters(world, "Statue", "OldMaster", "Elixir", "Goutte1", "Goutte2");
+		Characters(world, ingredients);
+		Effects(world, "FX_Disappear", "FX_Flash");
+		Detector<T>(world, "MixingScript", 17f);
+		Wall(world, "MixingStoryWall", 19f);
+		Gate();
+		Slideshows("EntrySlideshow", "MixingSlideshow");
+	}
+
+	static void Garden4(GameObject world)
+	{
+		Detector<Garden4_Finale>(world, "IntroScript", 2f);
+		Wall(world, "IntroFinaleStoryWall", 4f);
+		Characters(world, "Geisha", "Statue", "OldMaster", "Scepter", "Archer", "Goutte1", "Goutte2");
+		world.transform.Find("Archer").localPosition = new Vector3(22f, 0f, 0f);
+		Effects(world, "FX_Disappear", "FX_Flash");
+		Detector<Garden4_Finale>(world, "TransformationScript", 17f);
+		Wall(world, "TransformationStoryWall", 19f);
+		Slideshows("IntroFinaleSlideshow", "TransformationSlideshow", "ArcherSlideshow", "FinalSlideshow", "PostFinalSlideshow");
+	}
+
+	/// <summary>The confrontation at x = 2 ends the level itself.</summary>
+	static void EclipseFinal(GameObject world)
+	{
+		Detector<EclipseFinal_Story>(world, "IntroStory", 2f);
+		Characters(world, "Geisha", "FlyingCloud");
+		Effects(world, "FX_FlyingCloud");
+		Slideshows("IntroStorySlideshow", "StopItSlideshow", "NoooSlideshow");
+	}
+
+	/// <summary>A trigger the height of the ninja that sends its script's name to the story script beside it.</summary>
+	static void Detector<T>(GameObject world, string script, float x) where T : MonoBehaviour
+	{
+		GameObject detector = Place(world, script, x, 1f);
+		BoxCollider box = detector.AddComponent<BoxCollider>();
+		box.size = new Vector3(1f, 4f, 1f);
+		box.isTrigger = true;
+		detector.AddComponent<ScriptDetector>().scriptName = script;
+		detector.AddComponent<T>();
+	}
+
+	static void Wall(GameObject world, string name, float x)
+	{
+		Place(world, name, x, 1f).AddComponent<BoxCollider>().size = new Vector3(1f, 4f, 1f);
+	}
+
+	/// <summary>Sprites between the walls, at x = 9 (the old master at 12).</summary>
+	static void Characters(GameObject world, params string[] names)
+	{
+		foreach (string name in names)
+			Place(world, name, name == "OldMaster" ? 12f : 9f, 0f).AddComponent<MeshRenderer>();
+	}
+
+	static void Effects(GameObject world, params string[] names)
+	{
+		foreach (string name in names)
+			Place(world, name, 9f, 0f).AddComponent<ParticleEmitter>();
+	}
+
+	/// <summary>
+	/// "GateRight" at x = 24 with its grill and collision wall. The gate stands turned a quarter, so the
+	/// local x = -13 the scripts give the opened wall lies 13 units above the ground.
+	/// </summary>
+	static void Gate()
+	{
+		GameObject gate = Root("GateRight");
+		gate.transform.position = new Vector3(24f, 0f, 0f);
+		gate.transform.rotation = Quaternion.Euler(0f, 0f, -90f);
+		Place(gate, "GateGrill", -1f, 0f).AddComponent<MeshRenderer>();
+		Place(gate, "GateCollision", -1f, 0f).AddComponent<BoxCollider>().size = new Vector3(3f, 3f, 1f);
+	}
+
+	/// <summary>Hidden slideshows of two slides each, named after the slideshow, with a Done button; all localized.</summary>
+	static void Slideshows(params string[] names)
+	{
+		foreach (string name in names)
+		{
+			GameObject show = Root(name);
+			show.AddComponent<Slideshow>()._textureDone = Tex("buttonDone");
+			SlideshowContainer container = show.AddComponent<SlideshowContainer>();
+			container._textures = Texs(name, 2);
+			container._texturePrevious = Tex("previous");
+			container._textureNext = Tex("next");
+			container._sounds = new[] { Clip("slide") };
+			show.AddComponent<LocalizedSlideshowAsset>();
+		}
+	}
+}
