@@ -42,7 +42,7 @@ public static partial class Scenes
 	{
 		Detector<Garden1_IntroStory>(world, "IntroScript", 2f);
 		Wall(world, "StoryWallIntroduction", 4f);
-		Characters(world, "Geisha", "Statue", "OldMaster");
+		Sprites(world, "Geisha", "Statue", "OldMaster");
 		Effects(world, "FX_FallingGreenEnergy", "FX_GreenEnergy", "FX_Disappear");
 		world.transform.Find("FX_FallingGreenEnergy").localPosition = new Vector3(9f, 15f, 0f);
 		Detector<Garden1_IntroStory>(world, "TransformationScript", 17f);
@@ -56,8 +56,8 @@ public static partial class Scenes
 	{
 		Detector<T>(world, "EntryScript", 2f);
 		Wall(world, "EntryStoryWall", 4f);
-		Characters(world, "Statue", "OldMaster", "Elixir", "Goutte1", "Goutte2");
-		Characters(world, ingredients);
+		Sprites(world, "Statue", "OldMaster", "Elixir", "Goutte1", "Goutte2");
+		Sprites(world, ingredients);
 		Effects(world, "FX_Disappear", "FX_Flash");
 		Detector<T>(world, "MixingScript", 17f);
 		Wall(world, "MixingStoryWall", 19f);
@@ -69,7 +69,7 @@ public static partial class Scenes
 	{
 		Detector<Garden4_Finale>(world, "IntroScript", 2f);
 		Wall(world, "IntroFinaleStoryWall", 4f);
-		Characters(world, "Geisha", "Statue", "OldMaster", "Scepter", "Archer", "Goutte1", "Goutte2");
+		Sprites(world, "Geisha", "Statue", "OldMaster", "Scepter", "Archer", "Goutte1", "Goutte2");
 		world.transform.Find("Archer").localPosition = new Vector3(22f, 0f, 0f);
 		Effects(world, "FX_Disappear", "FX_Flash");
 		Detector<Garden4_Finale>(world, "TransformationScript", 17f);
@@ -81,7 +81,7 @@ public static partial class Scenes
 	static void EclipseFinal(GameObject world)
 	{
 		Detector<EclipseFinal_Story>(world, "IntroStory", 2f);
-		Characters(world, "Geisha", "FlyingCloud");
+		Sprites(world, "Geisha", "FlyingCloud");
 		Effects(world, "FX_FlyingCloud");
 		Slideshows("IntroStorySlideshow", "StopItSlideshow", "NoooSlideshow");
 	}
@@ -102,8 +102,8 @@ public static partial class Scenes
 		Place(world, name, x, 1f).AddComponent<BoxCollider>().size = new Vector3(1f, 4f, 1f);
 	}
 
-	/// <summary>Sprites between the walls, at x = 9 (the old master at 12).</summary>
-	static void Characters(GameObject world, params string[] names)
+	/// <summary>Characters and things with a picture, between the walls at x = 9 (the old master at 12).</summary>
+	static void Sprites(GameObject world, params string[] names)
 	{
 		foreach (string name in names)
 			Place(world, name, name == "OldMaster" ? 12f : 9f, 0f).AddComponent<MeshRenderer>();
