@@ -42,9 +42,10 @@ public static partial class Scenes
 	{
 		Detector<Garden1_IntroStory>(world, "IntroScript", 2f);
 		Wall(world, "StoryWallIntroduction", 4f);
-		Sprites(world, "Geisha", "Statue", "OldMaster");
-		Effects(world, "FX_FallingGreenEnergy", "FX_GreenEnergy", "FX_Disappear");
-		world.transform.Find("FX_FallingGreenEnergy").localPosition = new Vector3(9f, 15f, 0f);
+		Sprites(world, 9f, "Geisha", "Statue");
+		Sprites(world, 12f, "OldMaster");
+		Effects(world, 15f, "FX_FallingGreenEnergy");
+		Effects(world, 0f, "FX_GreenEnergy", "FX_Disappear");
 		Detector<Garden1_IntroStory>(world, "TransformationScript", 17f);
 		Wall(world, "StoryWallTransformation", 19f);
 		Gate();
@@ -56,9 +57,10 @@ public static partial class Scenes
 	{
 		Detector<T>(world, "EntryScript", 2f);
 		Wall(world, "EntryStoryWall", 4f);
-		Sprites(world, "Statue", "OldMaster", "Elixir", "Goutte1", "Goutte2");
-		Sprites(world, ingredients);
-		Effects(world, "FX_Disappear", "FX_Flash");
+		Sprites(world, 9f, "Statue", "Elixir", "Goutte1", "Goutte2");
+		Sprites(world, 9f, ingredients);
+		Sprites(world, 12f, "OldMaster");
+		Effects(world, 0f, "FX_Disappear", "FX_Flash");
 		Detector<T>(world, "MixingScript", 17f);
 		Wall(world, "MixingStoryWall", 19f);
 		Gate();
@@ -69,9 +71,10 @@ public static partial class Scenes
 	{
 		Detector<Garden4_Finale>(world, "IntroScript", 2f);
 		Wall(world, "IntroFinaleStoryWall", 4f);
-		Sprites(world, "Geisha", "Statue", "OldMaster", "Scepter", "Archer", "Goutte1", "Goutte2");
-		world.transform.Find("Archer").localPosition = new Vector3(22f, 0f, 0f);
-		Effects(world, "FX_Disappear", "FX_Flash");
+		Sprites(world, 9f, "Geisha", "Statue", "Scepter", "Goutte1", "Goutte2");
+		Sprites(world, 12f, "OldMaster");
+		Sprites(world, 22f, "Archer");
+		Effects(world, 0f, "FX_Disappear", "FX_Flash");
 		Detector<Garden4_Finale>(world, "TransformationScript", 17f);
 		Wall(world, "TransformationStoryWall", 19f);
 		Slideshows("IntroFinaleSlideshow", "TransformationSlideshow", "ArcherSlideshow", "FinalSlideshow", "PostFinalSlideshow");
@@ -81,20 +84,22 @@ public static partial class Scenes
 	static void EclipseFinal(GameObject world)
 	{
 		Detector<EclipseFinal_Story>(world, "IntroStory", 2f);
-		Sprites(world, "Geisha", "FlyingCloud");
-		Effects(world, "FX_FlyingCloud");
+		Sprites(world, 9f, "Geisha", "FlyingCloud");
+		Effects(world, 0f, "FX_FlyingCloud");
 		Slideshows("IntroStorySlideshow", "StopItSlideshow", "NoooSlideshow");
 	}
 
 	/// <summary>A trigger the height of the ninja that sends its script's name to the story script beside it.</summary>
-	static void Detector<T>(GameObject world, string script, float x) where T : MonoBehaviour
+	public static ScriptDetector Detector<T>(GameObject world, string script, float x) where T : MonoBehaviour
 	{
 		GameObject detector = Place(world, script, x, 1f);
 		BoxCollider box = detector.AddComponent<BoxCollider>();
 		box.size = new Vector3(1f, 4f, 1f);
 		box.isTrigger = true;
-		detector.AddComponent<ScriptDetector>().scriptName = script;
+		ScriptDetector scriptDetector = detector.AddComponent<ScriptDetector>();
+		scriptDetector.scriptName = script;
 		detector.AddComponent<T>();
+		return scriptDetector;
 	}
 
 	static void Wall(GameObject world, string name, float x)
@@ -102,17 +107,18 @@ public static partial class Scenes
 		Place(world, name, x, 1f).AddComponent<BoxCollider>().size = new Vector3(1f, 4f, 1f);
 	}
 
-	/// <summary>Characters and things with a picture, between the walls at x = 9 (the old master at 12).</summary>
-	static void Sprites(GameObject world, params string[] names)
+	/// <summary>Characters and things with a picture, on the ground at x.</summary>
+	static void Sprites(GameObject world, float x, params string[] names)
 	{
 		foreach (string name in names)
-			Place(world, name, name == "OldMaster" ? 12f : 9f, 0f).AddComponent<MeshRenderer>();
+			Place(world, name, x, 0f).AddComponent<MeshRenderer>();
 	}
 
-	static void Effects(GameObject world, params string[] names)
+	/// <summary>Particle effects above the characters at x = 9, at height y.</summary>
+	static void Effects(GameObject world, float y, params string[] names)
 	{
 		foreach (string name in names)
-			Place(world, name, 9f, 0f).AddComponent<ParticleEmitter>();
+			Place(world, name, 9f, y).AddComponent<ParticleEmitter>();
 	}
 
 	/// <summary>

@@ -30,17 +30,14 @@ public class StoryTests : MenuTest
 		return Mathf.Abs(Ninja.transform.position.x - x) > 0.5f;
 	}
 
-	/// <summary>A hub's look at the archer, 17 units ahead of a detector at x = 3, in the placeholder level.</summary>
+	/// <summary>A hub's look at the archer, 17 units ahead of its detector "Hub" at x = 3, in the placeholder level.</summary>
 	static ScriptDetector Hub()
 	{
 		GameObject world = GameObject.FindWithTag("WorldRoot");
 		Scenes.Place(world, "Archer", 20f, 0f);
-		GameObject hub = Scenes.Place(world, "Hub", 3f, 1f);
-		BoxCollider box = hub.AddComponent<BoxCollider>();
-		box.size = new Vector3(1f, 4f, 1f);
-		box.isTrigger = true;
-		hub.AddComponent<Hub1_LookAtArcherThenBack>();
-		return hub.AddComponent<ScriptDetector>();
+		ScriptDetector detector = Scenes.Detector<Hub1_LookAtArcherThenBack>(world, "RunScript", 3f);
+		detector.name = "Hub";
+		return detector;
 	}
 
 	/// <summary>Enters the hub from the start point, then whether the camera turned to the archer.</summary>
