@@ -92,8 +92,6 @@ namespace UnityEngine
 
 		internal void Activate()
 		{
-			if (_gameObject._suspendActivation)
-				return;
 			if (!_awoken)
 			{
 				_awoken = true;

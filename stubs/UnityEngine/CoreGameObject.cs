@@ -57,9 +57,9 @@ namespace UnityEngine
 		{
 			if (_activeSelf == value)
 				return;
-			var before = Descendants().Select(g => g.activeInHierarchy).ToList();
-			_activeSelf = value;
 			var all = Descendants();
+			var before = all.Select(g => g.activeInHierarchy).ToList();
+			_activeSelf = value;
 			for (int i = 0; i < all.Count; i++)
 			{
 				if (before[i] == all[i].activeInHierarchy)
@@ -98,17 +98,21 @@ namespace UnityEngine
 			if (componentType == null)
 				return null;
 			var c = (Component)Activator.CreateInstance(componentType, true);
+			Attach(c);
+			MonoBehaviour mb = c as MonoBehaviour;
+			if (mb != null && activeInHierarchy)
+				mb.Activate();
+			return c;
+		}
+
+		/// <summary>Puts a new component on this object; scripts join the engine's list.</summary>
+		void Attach(Component c)
+		{
 			c._gameObject = this;
 			_components.Add(c);
 			c.OnEngineAdded();
-			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb != null)
-			{
-				Host.Behaviours.Add(mb);
-				if (activeInHierarchy)
-					mb.Activate();
-			}
-			return c;
+			if (c is MonoBehaviour)
+				Host.Behaviours.Add((MonoBehaviour)c);
 		}
 
 		public T GetComponent<T>() where T : Component { return GetComponent(typeof(T)) as T; }
@@ -201,7 +205,6 @@ namespace UnityEngine
 			copy._tag = source._tag;
 			copy._layer = source._layer;
 			copy._activeSelf = source._activeSelf;
-			copy._suspendActivation = true;
 			Transform t = copy._transform;
 			map[source._transform] = t;
 			t._localPosition = source._transform._localPosition;
@@ -217,24 +220,16 @@ namespace UnityEngine
 				if (c is Transform || c.IsDestroyed)
 					continue;
 				var cc = c is MonoBehaviour ? ((MonoBehaviour)c).CloneSerialized() : (Component)c.CloneShallow();
-				cc._gameObject = copy;
-				copy._components.Add(cc);
+				copy.Attach(cc);
 				map[c] = cc;
-				cc.OnEngineAdded();
-				if (cc is MonoBehaviour)
-					Host.Behaviours.Add((MonoBehaviour)cc);
 			}
 			foreach (Transform child in source._transform._children.ToArray())
 				CloneHierarchy(child.gameObject, t, map);
 			return copy;
 		}
 
-		internal bool _suspendActivation;
-
 		internal void ActivateClone()
 		{
-			foreach (GameObject go in Descendants())
-				go._suspendActivation = false;
 			foreach (GameObject go in Descendants())
 				if (go.activeInHierarchy)
 					foreach (Component c in go._components.ToArray())

@@ -75,7 +75,7 @@ namespace UnityEngine
 		{
 			GameObject source = original is Component ? ((Component)original).gameObject : original as GameObject;
 			if (source == null)
-				return original == null ? null : (Object)original.MemberwiseClone();
+				return original == null ? null : original.CloneShallow();
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = GameObject.CloneHierarchy(source, null, map);
 			copy.name = source.name + "(Clone)";
@@ -90,8 +90,7 @@ namespace UnityEngine
 
 		internal Object CloneShallow()
 		{
-			var clone = (Object)MemberwiseClone();
-			return clone;
+			return (Object)MemberwiseClone();
 		}
 
 		static void RemapFields(Object target, Dictionary<Object, Object> map)

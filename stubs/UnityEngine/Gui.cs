@@ -110,23 +110,18 @@ namespace UnityEngine
 
 		public static bool Button(Rect position, string text)
 		{
-			return Button(position, text, "Button");
+			Record("Button", position, text);
+			return Input._mouseUp && position.Contains(Input.GuiMousePosition);
 		}
 
 		public static bool Button(Rect position, Texture image)
 		{
-			return Button(position, NameOf(image), "Button");
+			return Button(position, NameOf(image));
 		}
 
 		public static bool Button(Rect position, string text, GUIStyle style)
 		{
-			return Button(position, text, "Button");
-		}
-
-		static bool Button(Rect position, string text, string kind)
-		{
-			Record(kind, position, text);
-			return Input._mouseUp && position.Contains(Input.GuiMousePosition);
+			return Button(position, text);
 		}
 	}
 }

@@ -147,25 +147,22 @@ namespace UnityEngine
 		/// <summary>A key pressed for one frame (GetKeyDown and GetKey true in that frame).</summary>
 		public static void PressKey(KeyCode key)
 		{
-			Input._keysDown.Add(key.ToString().ToLowerInvariant());
-			Input._keysHeld.Add(key.ToString().ToLowerInvariant());
-			Input._releaseAfterFrame.Add(key.ToString().ToLowerInvariant());
+			PressKey(key.ToString());
 		}
 
 		/// <summary>A key by Unity's name ("space", "escape", "left"...) or KeyCode name, for one frame.</summary>
 		public static void PressKey(string name)
 		{
-			if (Enum.TryParse(name, true, out KeyCode key))
-				PressKey(key);
-			Input._keysDown.Add(name.ToLowerInvariant());
-			Input._keysHeld.Add(name.ToLowerInvariant());
-			Input._releaseAfterFrame.Add(name.ToLowerInvariant());
+			string k = name.ToLowerInvariant();
+			Input._keysDown.Add(k);
+			Input._keysHeld.Add(k);
+			Input._releaseAfterFrame.Add(k);
 		}
 
 		/// <summary>Holds or releases a key until the next call.</summary>
 		public static void HoldKey(KeyCode key, bool down)
 		{
-			string k = key.ToString().ToLowerInvariant();
+			string k = Input.KeyName(key);
 			if (down)
 			{
 				if (Input._keysHeld.Add(k))
@@ -183,9 +180,15 @@ namespace UnityEngine
 		/// <summary>Sends OnApplicationPause(paused) to every script, as the device does.</summary>
 		public static void Pause(bool paused)
 		{
+			SendToAll("OnApplicationPause", paused);
+		}
+
+		/// <summary>A message of the application to every live script on an active object, started or not.</summary>
+		static void SendToAll(string message, object value = null)
+		{
 			foreach (MonoBehaviour mb in Behaviours.ToArray())
 				if (!mb.IsDestroyed && mb.gameObject.activeInHierarchy)
-					mb.Call("OnApplicationPause", paused);
+					mb.Call(message, value);
 		}
 
 		// ---------------------------------------------------------------- the frame loop
@@ -209,7 +212,7 @@ namespace UnityEngine
 			Application._isLoadingLevel = _pendingLoad != null;
 			Time.Advance();
 			RunStarts();
-			_fixedAccumulator += Time.fixedDeltaTime * Time.timeScale;
+			_fixedAccumulator += Time.deltaTime;
 			while (_fixedAccumulator >= Time.fixedDeltaTime - 0.0001f)
 			{
 				_fixedAccumulator -= Time.fixedDeltaTime;
@@ -242,7 +245,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in Behaviours.ToArray())
 			{
-				if (!mb._started && mb._awoken && mb.enabled && !mb.IsDestroyed && mb.gameObject.activeInHierarchy)
+				if (ReadyToStart(mb))
 				{
 					mb._started = true;
 					CallLogged(mb, "Start");
@@ -272,12 +275,17 @@ namespace UnityEngine
 			foreach (Component c in go._components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb != null && !mb._started && mb._awoken && mb.enabled && !mb.IsDestroyed && go.activeInHierarchy)
+				if (mb != null && ReadyToStart(mb))
 				{
 					mb._started = true;
 					mb.Call("Start");
 				}
 			}
+		}
+
+		static bool ReadyToStart(MonoBehaviour mb)
+		{
+			return !mb._started && mb._awoken && mb.enabled && !mb.IsDestroyed && mb.gameObject.activeInHierarchy;
 		}
 
 		static void ForEachBehaviour(string message)
@@ -478,9 +486,7 @@ namespace UnityEngine
 
 		internal static void Quit()
 		{
-			foreach (MonoBehaviour mb in Behaviours.ToArray())
-				if (!mb.IsDestroyed && mb.gameObject.activeInHierarchy)
-					mb.Call("OnApplicationQuit");
+			SendToAll("OnApplicationQuit");
 			QuitRequested = true;
 		}
 

@@ -69,8 +69,11 @@ namespace UnityEngine
 		internal static bool _mouseUp;
 		internal static Vector3 _acceleration;
 
-		public static bool GetKey(KeyCode key) { return _keysHeld.Contains(key.ToString().ToLowerInvariant()); }
-		public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key.ToString().ToLowerInvariant()); }
+		/// <summary>The name a key is held under: its KeyCode name in lower case, as Unity's key names are.</summary>
+		internal static string KeyName(KeyCode key) { return key.ToString().ToLowerInvariant(); }
+
+		public static bool GetKey(KeyCode key) { return _keysHeld.Contains(KeyName(key)); }
+		public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(KeyName(key)); }
 		public static bool GetKeyDown(string name) { return _keysDown.Contains(name.ToLowerInvariant()); }
 		public static bool GetMouseButton(int button) { return button == 0 && _mouseHeld; }
 		public static Touch GetTouch(int index) { return _touches[index]; }
