@@ -91,8 +91,6 @@ namespace PreviewLabs
 		public static void Flush()
 		{
 			string path = FilePath();
-			if (path == null)
-				return;
 
 			List<string> keys = new List<string>(Values.Keys);
 			keys.Sort(StringComparer.Ordinal);
@@ -129,17 +127,14 @@ namespace PreviewLabs
 
 		static string FilePath()
 		{
-			string dir = UnityEngine.Application.persistentDataPath;
-			if (string.IsNullOrEmpty(dir))
-				return null;
-			return Path.Combine(dir, _fileName);
+			return Path.Combine(UnityEngine.Application.persistentDataPath, _fileName);
 		}
 
 		static Dictionary<string, object> Load()
 		{
 			Dictionary<string, object> values = new Dictionary<string, object>();
 			string path = FilePath();
-			if (path == null || !File.Exists(path))
+			if (!File.Exists(path))
 				return values;
 
 			foreach (string line in File.ReadAllText(path, Encoding.UTF8).Split('\n')) {

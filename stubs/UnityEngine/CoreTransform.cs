@@ -29,6 +29,13 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>A box given in this object's space (its centre and size) as an axis-aligned box in the world.</summary>
+		internal Bounds WorldBox(Vector3 center, Vector3 size)
+		{
+			Vector3 scale = lossyScale;
+			return new Bounds(position + Vector3.Scale(center, scale), Vector3.Abs(Vector3.Scale(size, scale)));
+		}
+
 		internal Vector3 TransformPoint(Vector3 local)
 		{
 			Vector3 s = lossyScale;

@@ -23,8 +23,7 @@ namespace UnityEngine
 			get
 			{
 				LocalBox(out Vector3 center, out Vector3 size);
-				Vector3 scale = transform.lossyScale;
-				return new Bounds(transform.position + Vector3.Scale(center, scale), Vector3.Abs(Vector3.Scale(size, scale)));
+				return transform.WorldBox(center, size);
 			}
 		}
 
@@ -105,7 +104,6 @@ namespace UnityEngine
 
 	public sealed class Rigidbody : Component
 	{
-		internal Vector3 angularVelocity;
 		Vector3 _acceleration;
 		Vector3? _movePosition;
 		/// <summary>How far the last step's velocity moved the body.</summary>
@@ -131,10 +129,9 @@ namespace UnityEngine
 				_acceleration += force;
 		}
 
+		/// <summary>The stand-in does not turn bodies.</summary>
 		public void AddTorque(float x, float y, float z)
 		{
-			if (!isKinematic)
-				angularVelocity += new Vector3(x, y, z) * (Time.fixedDeltaTime / mass);
 		}
 
 		/// <summary>The body moves there at the next fixed step.</summary>
@@ -148,8 +145,6 @@ namespace UnityEngine
 		{
 			return (constraints & (RigidbodyConstraints)(2 << axis)) != 0;
 		}
-
-		internal bool IsDynamic { get { return !isKinematic; } }
 
 		/// <summary>One fixed step: MovePosition, then forces, gravity and constraints, then the move.</summary>
 		internal void Integrate(float dt)
@@ -282,7 +277,7 @@ namespace UnityEngine
 				if (!RayEnters(ray, c.bounds, out t) || t > distance || (found && t >= hitInfo.distance))
 					continue;
 				Rigidbody body = c.AttachedBody();
-				hitInfo = new RaycastHit { point = ray.origin + ray.direction * t, distance = t, collider = c, transform = body != null ? body.transform : c.transform };
+				hitInfo = new RaycastHit { point = ray.origin + ray.direction * t, distance = t, transform = body != null ? body.transform : c.transform };
 				found = true;
 			}
 			return found;
@@ -363,7 +358,7 @@ namespace UnityEngine
 						continue;
 					bool trigger = colliders[i].isTrigger || colliders[j].isTrigger;
 					// As in Unity, solid contacts need a dynamic body: kinematic and static colliders pass through each other.
-					if (!trigger && !(ba != null && ba.IsDynamic) && !(bb != null && bb.IsDynamic))
+					if (!trigger && !(ba != null && !ba.isKinematic) && !(bb != null && !bb.isKinematic))
 						continue;
 					if (ba != null)
 						boxes[i] = colliders[i].bounds;
@@ -380,7 +375,7 @@ namespace UnityEngine
 			foreach (var pair in previous)
 			{
 				Contact old = pair.Value;
-				if (now.ContainsKey(pair.Key) || now.ContainsKey((old.b, old.a)) || !old.a || !old.b
+				if (now.ContainsKey(pair.Key) || !old.a || !old.b
 					|| !old.a.gameObject.activeInHierarchy || !old.b.gameObject.activeInHierarchy)
 					continue;
 				Send(old, old.trigger ? "OnTriggerExit" : "OnCollisionExit");
@@ -388,7 +383,7 @@ namespace UnityEngine
 			foreach (var pair in now)
 			{
 				Contact c = pair.Value;
-				bool wasTouching = previous.ContainsKey(pair.Key) || previous.ContainsKey((c.b, c.a));
+				bool wasTouching = previous.ContainsKey(pair.Key);
 				if (c.trigger)
 				{
 					if (!wasTouching)
@@ -403,7 +398,7 @@ namespace UnityEngine
 		static Contact Touch(Collider a, Collider b, Rigidbody ba, Rigidbody bb, Bounds boxA, Bounds boxB, bool trigger)
 		{
 			float skin = trigger ? 0f : ContactSkin;
-			bool dynA = !trigger && ba != null && ba.IsDynamic, dynB = !trigger && bb != null && bb.IsDynamic;
+			bool dynA = !trigger && ba != null && !ba.isKinematic, dynB = !trigger && bb != null && !bb.isKinematic;
 			Vector3 moveA = dynA ? ba._lastMove : Vector3.zero, moveB = dynB ? bb._lastMove : Vector3.zero;
 			int axis = -1, rank = -1;
 			float least = float.PositiveInfinity;
@@ -435,14 +430,14 @@ namespace UnityEngine
 					ba.transform.position += contact.normal * (least * share);
 				if (dynB && !bb.IsFrozen(axis))
 					bb.transform.position += contact.reverse * (least * share);
+				boxA = a.bounds;
+				boxB = b.bounds;
 			}
 			if (dynA)
 				ba.velocity = Stop(ba.velocity, contact.normal, ba.freezeRotation);
 			if (dynB)
 				bb.velocity = Stop(bb.velocity, contact.reverse, bb.freezeRotation);
 			// The point lies in the middle of the touching faces, on the face between the two boxes.
-			boxA = a.bounds;
-			boxB = b.bounds;
 			Vector3 lo = Vector3.Max(boxA.min, boxB.min), hi = Vector3.Min(boxA.max, boxB.max);
 			Vector3 point = (lo + hi) * 0.5f;
 			float face = side > 0f ? (Axis(boxA.min, axis) + Axis(boxB.max, axis)) * 0.5f : (Axis(boxA.max, axis) + Axis(boxB.min, axis)) * 0.5f;

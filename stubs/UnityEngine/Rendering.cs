@@ -46,8 +46,7 @@ namespace UnityEngine
 					center = (lo + hi) * 0.5f;
 					size = hi - lo;
 				}
-				Vector3 scale = transform.lossyScale;
-				return new Bounds(transform.position + Vector3.Scale(center, scale), Vector3.Abs(Vector3.Scale(size, scale)));
+				return transform.WorldBox(center, size);
 			}
 		}
 
@@ -97,7 +96,6 @@ namespace UnityEngine
 		internal Dictionary<string, Color> _colors = new Dictionary<string, Color>();
 		internal Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
 		internal Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
-		internal Dictionary<string, Vector2> _scales = new Dictionary<string, Vector2>();
 
 		internal Material()
 		{
@@ -110,7 +108,6 @@ namespace UnityEngine
 			copy._colors = new Dictionary<string, Color>(_colors);
 			copy._textures = new Dictionary<string, Texture>(_textures);
 			copy._offsets = new Dictionary<string, Vector2>(_offsets);
-			copy._scales = new Dictionary<string, Vector2>(_scales);
 			return copy;
 		}
 
@@ -135,7 +132,7 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color color) { _colors[propertyName] = color; }
 		public void SetTexture(string propertyName, Texture texture) { _textures[propertyName] = texture; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { _offsets[propertyName] = offset; }
-		public void SetTextureScale(string propertyName, Vector2 scale) { _scales[propertyName] = scale; }
+		public void SetTextureScale(string propertyName, Vector2 scale) { }
 	}
 
 	public sealed class Shader : Object
@@ -162,25 +159,16 @@ namespace UnityEngine
 
 	public sealed class Texture2D : Texture
 	{
-		internal Color[] _pixels;
-		internal int _applied;
-
 		public Texture2D(int width, int height)
 		{
 			this.width = width;
 			this.height = height;
-			_pixels = new Color[width * height];
 		}
 
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x >= 0 && x < width && y >= 0 && y < height)
-				_pixels[y * width + x] = color;
-		}
+		/// <summary>Nothing is drawn here, so no pixel is kept.</summary>
+		public void SetPixel(int x, int y, Color color) { }
 
-		internal Color GetPixel(int x, int y) { return _pixels[y * width + x]; }
-
-		public void Apply() { _applied++; }
+		public void Apply() { }
 	}
 
 	public sealed class Font : Object
@@ -225,10 +213,10 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public Vector3[] vertices { internal get { return (Vector3[])_vertices.Clone(); } set { _vertices = (Vector3[])value.Clone(); } }
-		public Vector2[] uv { internal get { return (Vector2[])_uv.Clone(); } set { _uv = (Vector2[])value.Clone(); } }
-		public int[] triangles { internal get { return (int[])_triangles.Clone(); } set { _triangles = (int[])value.Clone(); } }
-		public Color[] colors { internal get { return (Color[])_colors.Clone(); } set { _colors = (Color[])value.Clone(); } }
+		public Vector3[] vertices { set { _vertices = (Vector3[])value.Clone(); } }
+		public Vector2[] uv { set { _uv = (Vector2[])value.Clone(); } }
+		public int[] triangles { set { _triangles = (int[])value.Clone(); } }
+		public Color[] colors { set { _colors = (Color[])value.Clone(); } }
 		public int vertexCount { get { return _vertices.Length; } }
 
 		public void Clear()
