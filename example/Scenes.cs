@@ -76,9 +76,10 @@ public static partial class Scenes
 		return new AudioClip(name, length);
 	}
 
-	public static GameObject MainCamera()
+	/// <summary>The main camera, a root of the scene or under the parent.</summary>
+	public static GameObject MainCamera(GameObject parent = null)
 	{
-		GameObject camera = Root("Main Camera");
+		GameObject camera = parent == null ? Root("Main Camera") : Child(parent, "Main Camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
 		camera.AddComponent<AudioListener>();

@@ -52,9 +52,8 @@ public static partial class Scenes
 		energy.AddComponent<MeshRenderer>();
 		GameObject pausePanel = Child(bottomRight.gameObject, "HUD_PauseMenu");
 		// The pause button on its panel (layer 8: touches pick buttons).
-		GameObject pauseButton = Child(pausePanel, "ButtonPause");
+		GameObject pauseButton = Place(pausePanel, "ButtonPause", -1f, 2.5f);
 		pauseButton.layer = 8;
-		pauseButton.transform.localPosition = new Vector3(-1f, 2.5f, 0f);
 		pauseButton.AddComponent<BoxCollider>().isTrigger = true;
 		pauseButton.AddComponent<PauseMenuButton>();
 		NinjaHUDController hudController = hud.AddComponent<NinjaHUDController>();
@@ -65,20 +64,12 @@ public static partial class Scenes
 		hudController.HUD_PauseMenu = pausePanel.transform;
 
 		// The marquee and its shadow (Marquee finds "Shadow" by name).
-		GameObject message = Child(hud, "Message");
-		message.AddComponent<MeshRenderer>();
-		message.AddComponent<TextMesh>();
-		GameObject shadow = Child(hud, "Shadow");
-		shadow.AddComponent<MeshRenderer>();
-		shadow.AddComponent<TextMesh>();
-		message.AddComponent<Marquee>();
+		TextMesh message = HudText(hud.transform, "Message", "");
+		HudText(hud.transform, "Shadow", "");
+		message.gameObject.AddComponent<Marquee>();
 
 		// The main camera: orthographic, fading to black between levels.
-		GameObject camera = Child(manager, "Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		camera.AddComponent<AudioListener>();
-		camera.transform.position = new Vector3(0f, 0f, -10f);
+		GameObject camera = MainCamera(manager);
 		CameraController cameraController = camera.AddComponent<CameraController>();
 		cameraController.HUD = hud.transform;
 		cameraController.HUD_TL = topLeft;

@@ -108,11 +108,6 @@ public class EnemyItemTests : EngineTest
 		return GameObject.Find("HUD_Energy").transform.localScale.x;
 	}
 
-	static string Text(string name)
-	{
-		return GameObject.Find(name).GetComponent<TextMesh>().text;
-	}
-
 	static HitInfo Hit(float damage)
 	{
 		return new HitInfo(Ninja, damage);

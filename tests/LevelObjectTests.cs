@@ -39,9 +39,8 @@ public class LevelObjectTests : EngineTest, IDisposable
 
 	static Camera MainCamera()
 	{
-		GameObject go = Obj("Main Camera");
-		go.tag = "MainCamera";
-		return go.AddComponent<Camera>();
+		Scenes.Build(() => Scenes.MainCamera());
+		return Camera.main;
 	}
 
 	/// <summary>The main camera with its controller and the HUD transforms it places.</summary>
@@ -82,11 +81,6 @@ public class LevelObjectTests : EngineTest, IDisposable
 		GatewayDoor gateway = door.AddComponent<GatewayDoor>();
 		gateway.OtherDoorName = other;
 		return gateway;
-	}
-
-	static string Message()
-	{
-		return GameObject.Find("Message").GetComponent<TextMesh>().text;
 	}
 
 	// ------------------------------------------------------------------ 1. jump pad

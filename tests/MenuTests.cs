@@ -56,13 +56,6 @@ public abstract class MenuTest : EngineTest
 		Host.Step(60);
 	}
 
-	/// <summary>The marquee's text.</summary>
-	protected static string Message()
-	{
-		GameObject message = GameObject.Find("Message");
-		return message == null ? null : message.GetComponent<TextMesh>().text;
-	}
-
 	protected static GameObject Ninja { get { return GameObject.FindWithTag("Player"); } }
 
 	/// <summary>From the menu, the level as the browser starts it, until the ninja has control.</summary>

@@ -51,11 +51,6 @@ public class PlayerTests : EngineTest
 
 	Vector3 Pos { get { return _ninja.transform.position; } }
 
-	static string Text(string name)
-	{
-		return GameObject.Find(name).GetComponent<TextMesh>().text;
-	}
-
 	static int Played(string clip)
 	{
 		return Host.Log.Count(l => l.Contains("PlayClipAtPoint " + clip + " "));

@@ -26,6 +26,18 @@ public abstract class EngineTest
 		Host.Tap(gui.x, gui.y);
 	}
 
+	/// <summary>The text of a TextMesh in the world.</summary>
+	protected static string Text(string name)
+	{
+		return GameObject.Find(name).GetComponent<TextMesh>().text;
+	}
+
+	/// <summary>The marquee's text, or null while there is no marquee.</summary>
+	protected static string Message()
+	{
+		return GameObject.Find("Message") == null ? null : Text("Message");
+	}
+
 	protected static bool Logged(string text)
 	{
 		return Host.Log.Exists(l => l.Contains(text));

@@ -10,7 +10,6 @@ public class AnimatedSprite : MonoBehaviour
 {
 	public int Columns = 10;
 	public int Rows = 7;
-	public Vector2 FrameAnchor = new Vector2(0.5f, 0.5f);
 
 	int[] _frames;
 	float _duration = 1.0f;
@@ -60,9 +59,9 @@ public class AnimatedSprite : MonoBehaviour
 		ShowFrame();
 	}
 
+	/// <summary>The frames are shown centred on the quad, the only anchor the game sets.</summary>
 	public void SetAllFrameAnchor(float x, float y)
 	{
-		FrameAnchor = new Vector2(x, y);
 	}
 
 	void Update()
