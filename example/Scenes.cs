@@ -100,11 +100,17 @@ public static partial class Scenes
 		manager.ShadowMusic = Clip("ShadowMusic", 60f);
 	}
 
-	/// <summary>The menu scene: "MainMenu" with Menu, its slideshow of the 18 levels and LocalizedMenu.</summary>
+	/// <summary>
+	/// The menu scene: "MainMenu" with Menu, its slideshow of the 18 levels and LocalizedMenu, and the
+	/// analytics session, the Game Center init and the ad on load, each on its own object.
+	/// </summary>
 	public static void MenuScene()
 	{
 		MainCamera();
 		SoundManagerObject();
+		Root("FlurryConnect").AddComponent<FlurryConnect>();
+		Root("InitGameCenter").AddComponent<InitGameCenter>();
+		Root("ChartboostDisplayOnLoad").AddComponent<ChartboostDisplayOnLoad>();
 		GameObject menuObject = Root("MainMenu");
 		Menu menu = menuObject.AddComponent<Menu>();
 		FillMenu(menu);

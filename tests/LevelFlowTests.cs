@@ -67,6 +67,10 @@ public class LevelFlowTests : MenuTest
 		Host.Step(PageChange);
 		Assert.Contains("Level 1-2", Host.Labels);
 		Assert.False(Loading());
+		Assert.Single(Host.Log, l => l.Contains("Flurry: started!"));
+		// level1-3 is locked: the browser stays.
+		Press("buttonRightArrow");
+		Assert.Contains("Level 1-2", Host.Labels);
 
 		Host.Restart();
 		Assert.Equal((int)LevelStatus.unlocked, Status("level1-2"));
@@ -141,6 +145,9 @@ public class LevelFlowTests : MenuTest
 	[Fact]
 	public void TheCreditsRollTranslatedLinesWithMusicUntilATap()
 	{
+		// garden1 browsed last, as the browser saves it when Options opens.
+		PlayedLevel11();
+		PlayerPrefs.SetString("_currentLevelName", "garden1");
 		StartMenu();
 		// As the Options page's Credits button does.
 		LevelManager.Instance().LoadLevel("Credits");
@@ -157,7 +164,7 @@ public class LevelFlowTests : MenuTest
 		Host.Wait(2f);
 		Assert.Equal(2, Application.loadedLevel);
 		Host.Step(PageChange);
-		Assert.Contains("Tutorial", Host.Labels);
+		Assert.Contains("Once upon a time...", Host.Labels);
 	}
 
 	[Fact]
@@ -292,7 +299,7 @@ public class LevelFlowTests : MenuTest
 		Host.StartScene("Intro");
 		Host.Step();
 		Host.Tap(240, 160);
-		Host.Step();
+		Host.Step(PageChange);
 		Assert.Contains("Touch anywhere to start", Host.Labels);
 	}
 }

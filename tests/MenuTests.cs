@@ -133,7 +133,8 @@ public class MainMenuTests : MenuTest
 		Key(KeyCode.JoystickButton5);
 		Press("buttonRightArrow");
 		Assert.Contains("Level 1-1", Host.Labels);
-		Key(KeyCode.JoystickButton4);
+		// One tap on the left arrow, over the slideshow's own, goes one level back.
+		Press("buttonLeftArrow");
 		Assert.Contains("Once upon a time...", Host.Labels);
 		Key(KeyCode.JoystickButton5);
 
@@ -244,6 +245,23 @@ public class MainMenuTests : MenuTest
 	}
 
 	[Fact]
+	public void TheLanguageAndVolumesChosenInOptionsSurviveARestart()
+	{
+		ToBrowser();
+		Press("buttonOptions");
+		Press("buttonLanguage", 12);
+		Host.Restart();
+		ToBrowser();
+		Press("buttonOptions_fr");
+		// To full volume (SoundManager keeps it in static fields, past this test).
+		Press("buttonsSound2_fr", 1);
+		Press("buttonsVolume2_fr", 1);
+		Host.Restart();
+		Assert.Equal(3, PlayerPrefs.GetInt("_soundsVolume"));
+		Assert.Equal(3, PlayerPrefs.GetInt("_musicVolume"));
+	}
+
+	[Fact]
 	public void GooglePlaySignInShowsAchievementsAndLeaderboards()
 	{
 		ToBrowser();
@@ -270,6 +288,8 @@ public class MainMenuTests : MenuTest
 		Press("buttonExit");
 		Press("buttonQuit", 1);
 		Assert.True(Host.QuitRequested);
+		Assert.True(Logged("Flurry: started!") && Logged("GameCenterWrapper - InitGame") && Logged("ChartBoostConnect.ShowAdIfReady(main)"));
+		Assert.True(Logged("Flurry: ended!"));
 	}
 }
 

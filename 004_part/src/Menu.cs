@@ -224,7 +224,7 @@ public class Menu : MonoBehaviour
 	{
 	}
 
-	void Start()
+	IEnumerator Start()
 	{
 		if (LevelManager.Instance().JustBooted)
 		{
@@ -234,9 +234,15 @@ public class Menu : MonoBehaviour
 		}
 		else if (!_isPauseMenu && LevelManager.Instance().GetPreviousLevel() != null)
 		{
-			// After a level: the browser opens on the next level after a success, else on the same one.
+			// After a level, one frame late so that SlideshowContainer.Start does not undo the
+			// browser's range: the browser opens on the next level after a success, else on the same
+			// one; after a special level (the credits), on the level browsed before.
+			yield return null;
 			Level played = LevelManager.Instance().GetPreviousLevel();
-			ShowLevelBrowser(LevelManager.Instance().LevelSucces ? played._nextLevelName : played._levelName);
+			if (played._levelType == LevelType.special)
+				PushMenuPage(new LevelBrowserMenuPage(this));
+			else
+				ShowLevelBrowser(LevelManager.Instance().LevelSucces ? played._nextLevelName : played._levelName);
 		}
 		
 		if (_isPauseMenu)

@@ -63,6 +63,7 @@ public class OptionsMenuPage : MenuPage
 	{
 		PreviewLabs.PlayerPrefs.SetInt(LevelManager._soundsVolumeKey, _soundsVolume);
 		PreviewLabs.PlayerPrefs.SetInt(LevelManager._musicVolumeKey, _musicVolume);		
+		PreviewLabs.PlayerPrefs.Flush();
 	}
 
 	public override void OnFocus()
@@ -148,6 +149,7 @@ public class OptionsMenuPage : MenuPage
 			// The language is changed on the first loading frame, and the label is drawn in the
 			// new language.
 			LocalizationManager.Instance().ChangeLanguage(Localization._supportedLanguages[_language]);
+			SaveSettings();
 
             GUI.Label(ScaledRect(0, 0, 480, 320, true), Localization.Translate("LOADING..."), BigCenteredLabelText(Color.white));
 			_loadingLanguageState++;

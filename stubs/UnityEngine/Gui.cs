@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's immediate-mode GUI (GUI, GUISkin, GUIStyle): nothing is rendered; each
-// Label, DrawTexture and Button is recorded for the frame (Host.Drawn), and a Button reports a click on
-// the frame the mouse button is released inside its rect (GUI coordinates, y down).
+// Label, DrawTexture and Button is recorded for the frame (Host.Drawn). As in Unity, the first Button
+// drawn under the press takes it, and only that one reports a click, on the frame the mouse button is
+// released inside its rect (GUI coordinates, y down). A button is known by its script and its place
+// among that script's buttons.
 namespace UnityEngine
 {
 	public enum TextAnchor
@@ -71,11 +73,30 @@ namespace UnityEngine
 
 		public static Color color { internal get; set; }
 
+		static MonoBehaviour _script;
+		static int _buttonsOfScript;
+		static (MonoBehaviour, int)? _pressed;
+
+		/// <summary>Called before each script's OnGUI: its buttons are counted from 0.</summary>
+		internal static void BeginScript(MonoBehaviour script)
+		{
+			_script = script;
+			_buttonsOfScript = 0;
+		}
+
+		/// <summary>After the frame's OnGUI: a release ends the press.</summary>
+		internal static void EndFrame()
+		{
+			if (Input._mouseUp)
+				_pressed = null;
+		}
+
 		internal static void ResetEngineState()
 		{
 			_defaultSkin = new GUISkin();
 			_skin = null;
 			color = Color.white;
+			_pressed = null;
 		}
 
 		static void Record(string kind, Rect position, string text)
@@ -111,7 +132,11 @@ namespace UnityEngine
 		public static bool Button(Rect position, string text)
 		{
 			Record("Button", position, text);
-			return Input._mouseUp && position.Contains(Input.GuiMousePosition);
+			var button = (_script, _buttonsOfScript++);
+			bool under = position.Contains(Input.GuiMousePosition);
+			if (Input._mouseDown && under && _pressed == null)
+				_pressed = button;
+			return Input._mouseUp && under && _pressed == button;
 		}
 
 		public static bool Button(Rect position, Texture image)

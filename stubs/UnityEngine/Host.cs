@@ -122,16 +122,17 @@ namespace UnityEngine
 
 		// ---------------------------------------------------------------- input
 
-		/// <summary>Touches (and the mouse, following the first) for the next frames, in GUI coordinates (y down).</summary>
+		/// <summary>Touches (and the mouse, following the first; none releases it) for the next frames, in GUI coordinates (y down).</summary>
 		public static void SetTouches(TouchPhase phase, params Vector2[] guiPositions)
 		{
 			Input._touches = guiPositions.Select(p => new Touch(new Vector2(p.x, Screen.height - p.y), phase)).ToList();
-			if (guiPositions.Length == 0)
-				return;
-			Input._mousePosition = new Vector3(guiPositions[0].x, Screen.height - guiPositions[0].y, 0f);
-			bool held = phase != TouchPhase.Ended && phase != TouchPhase.Canceled;
+			if (guiPositions.Length > 0)
+				Input._mousePosition = new Vector3(guiPositions[0].x, Screen.height - guiPositions[0].y, 0f);
+			bool held = guiPositions.Length > 0 && phase != TouchPhase.Ended && phase != TouchPhase.Canceled;
 			if (Input._mouseHeld && !held)
 				Input._mouseUp = true;
+			if (!Input._mouseHeld && held)
+				Input._mouseDown = true;
 			Input._mouseHeld = held;
 		}
 
@@ -230,6 +231,7 @@ namespace UnityEngine
 			Renderer.UpdateVisibility();
 			Drawn.Clear();
 			ForEachBehaviour("OnGUI");
+			GUI.EndFrame();
 			ResumeCoroutines(c => c._waitFor is WaitForEndOfFrame);
 			RunDestroys();
 			Input.EndFrame();
@@ -292,7 +294,10 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in Behaviours.ToArray())
 				if (mb._started && mb.enabled && !mb.IsDestroyed && mb.gameObject.activeInHierarchy)
+				{
+					GUI.BeginScript(mb);
 					CallLogged(mb, message);
+				}
 		}
 
 		// ---------------------------------------------------------------- coroutines

@@ -67,6 +67,7 @@ namespace UnityEngine
 		internal static Vector3 _mousePosition;
 		internal static bool _mouseHeld;
 		internal static bool _mouseUp;
+		internal static bool _mouseDown;
 		internal static Vector3 _acceleration;
 
 		/// <summary>The name a key is held under: its KeyCode name in lower case, as Unity's key names are.</summary>
@@ -92,7 +93,7 @@ namespace UnityEngine
 			foreach (string k in _releaseAfterFrame)
 				_keysHeld.Remove(k);
 			_releaseAfterFrame.Clear();
-			_mouseUp = false;
+			_mouseUp = _mouseDown = false;
 			var next = new List<Touch>();
 			foreach (Touch t in _touches)
 				if (t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
@@ -107,7 +108,7 @@ namespace UnityEngine
 			_releaseAfterFrame.Clear();
 			_touches.Clear();
 			_mousePosition = Vector3.zero;
-			_mouseHeld = _mouseUp = false;
+			_mouseHeld = _mouseUp = _mouseDown = false;
 			_acceleration = Vector3.zero;
 		}
 	}
