@@ -7,14 +7,14 @@ public static partial class Scenes
 {
 	static partial void RegisterGameScenes()
 	{
-		Host.AddScene(4, "GameManager", () => Build(() => { PauseMenuObject(); GameManagerScene(); }));
+		Host.AddScene(4, "GameManager", () => Build(() => { GameManagerScene(); PauseMenuObject(); }));
 	}
 
 	/// <summary>
 	/// The loaded scene's pause menu, which hides itself 2 s after it starts. Apart from
 	/// GameManagerScene: a menu started at boot (a GameManager built without the level flow) shows
-	/// the splash page. Built first, so that its page, which takes Escape as Resume, updates before
-	/// the ninja's controls open it on an Escape.
+	/// the splash page. Built after it, so that the ninja's controls, which open it on an Escape and
+	/// are off while it shows, update before its page, which takes Escape as Resume.
 	/// </summary>
 	public static void PauseMenuObject()
 	{

@@ -50,6 +50,8 @@ public static partial class Scenes
 	/// <summary>Credits, over the GameManager scene: the lines are made by the script itself.</summary>
 	public static void CreditsScene()
 	{
+		// The ground a level holds under the start point, where the ninja stands while the credits roll.
+		Ground(Root("Ground"), 10f).transform.position = new Vector3(0f, -1f, 0f);
 		Credits credits = Root("Credits").AddComponent<Credits>();
 		credits._creditsBackground = Tex("creditsBackground");
 		credits._fontBig = Font("creditsBig");
@@ -79,7 +81,7 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The placeholder level under its WorldRoot: ground from x = -6 to 40 over a pit that costs a life,
-	/// the "StartPoint" at the origin, three coins, a crab and the EndLevelTrigger at x = 30.
+	/// the "StartPoint" at the origin, three coins, a crab at x = 24 and the EndLevelTrigger at 30.
 	/// </summary>
 	public static GameObject LevelScene()
 	{
@@ -89,10 +91,7 @@ public static partial class Scenes
 		prefabs.SetActive(false);
 
 		Place(world, "StartPoint", 0f, 0f);
-		GameObject ground = Place(world, "Ground", 17f, -1f);
-		ground.tag = "Platform";
-		ground.transform.localScale = new Vector3(46f, 1f, 1f);
-		ground.AddComponent<BoxCollider>();
+		Ground(Place(world, "Ground", 17f, -1f), 46f);
 		GameObject pit = Place(world, "Pit", 0f, -12f);
 		pit.transform.localScale = new Vector3(200f, 4f, 1f);
 		pit.AddComponent<BoxCollider>().isTrigger = true;
@@ -110,9 +109,18 @@ public static partial class Scenes
 			coin.AddComponent<CountedPickup>();
 		}
 
-		Crab(world, prefabs, 14f);
+		Crab(world, prefabs, 24f);
 		Place(world, "EndLevel", 30f, 0f).AddComponent<EndLevelTrigger>()._delay = 1f;
 		return world;
+	}
+
+	/// <summary>Solid ground that wide (tag Platform: the ninja lands on it).</summary>
+	static GameObject Ground(GameObject ground, float width)
+	{
+		ground.tag = "Platform";
+		ground.transform.localScale = new Vector3(width, 1f, 1f);
+		ground.AddComponent<BoxCollider>();
+		return ground;
 	}
 
 	public static GameObject Place(GameObject parent, string name, float x, float y)
@@ -144,6 +152,8 @@ public static partial class Scenes
 		controller.FX_Die = new[] { Prefab(prefabs, "FX_CrabDie") };
 		controller.SFX_Hit = new[] { Clip("SFX_CrabHit", 0.3f) };
 		controller.SFX_Dead = Clip("SFX_CrabDead", 0.5f);
+		// As a level sets it: a hop now and then, not two a second, which would outpace gravity.
+		controller.actSmallJump = 0.5f;
 		return controller;
 	}
 }

@@ -18,12 +18,18 @@ public static partial class Scenes
 		{ "EclipseFinal", EclipseFinal },
 	};
 
-	/// <summary>The story of a level built by LevelScene, if it has one.</summary>
+	/// <summary>
+	/// The story of a level built by LevelScene, if it has one. In the story levels the crab waits past
+	/// the story walls and the gate, away from the cutscenes.
+	/// </summary>
 	public static void Story(string level, GameObject world)
 	{
 		Action<GameObject> story;
-		if (_stories.TryGetValue(level, out story))
-			story(world);
+		if (!_stories.TryGetValue(level, out story))
+			return;
+		story(world);
+		if (level != "tutorial")
+			world.transform.Find("Crab").localPosition = new Vector3(27f, 0f, 0f);
 	}
 
 	/// <summary>The tutorial's sign of the controls: the touch or the pad picture, in the current language.</summary>

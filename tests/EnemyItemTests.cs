@@ -453,6 +453,18 @@ public class EnemyItemTests : EngineTest
 		ObjectCounterManager.SaveAll();
 		Assert.Equal(2100, ObjectCounterManager.GetRecord(CountedObjectType.score, "level1-1"));
 		Assert.Equal(1, ObjectCounterManager.GetRecord(CountedObjectType.usedLives, "level1-1"));
+
+		// Lower is better for used lives, down to none, and for the time: a perfect run stays the record.
+		ObjectCounterManager.ReportLevelTime(140f);
+		ObjectCounterManager.SetCurrentLevel("level1-1");
+		ObjectCounterManager.SaveAll();
+		ObjectCounterManager.ReportLevelTime(100f);
+		ObjectCounterManager.SetCurrentLevel("level1-1");
+		Ninja.SendMessage("ChangeLifes", -1f);
+		ObjectCounterManager.SaveAll();
+		ObjectCounterManager.ReportLevelTime(120f);
+		Assert.Equal(0, ObjectCounterManager.GetRecord(CountedObjectType.usedLives, "level1-1"));
+		Assert.Equal(100f, ObjectCounterManager.GetRecordTime("level1-1"));
 		Host.Restart();
 		Assert.Equal(2100, ObjectCounterManager.GetRecord(CountedObjectType.score, "level1-1"));
 	}

@@ -222,6 +222,10 @@ public class LevelFlowTests : MenuTest
 		Key(KeyCode.Escape);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(Shown("buttonResume"));
+		Key(KeyCode.Escape);
+		Assert.Equal(1f, Time.timeScale);
+		Key(KeyCode.Escape);
+		Assert.Equal(0f, Time.timeScale);
 		Key(KeyCode.JoystickButton7);
 		Assert.Equal(1f, Time.timeScale);
 
@@ -282,6 +286,7 @@ public class LevelFlowTests : MenuTest
 		Assert.NotNull(GameObject.Find("Credits"));
 		Host.Wait(6f);
 		Assert.Equal(2, Application.loadedLevel);
+		Assert.False(Logged("Credits_died"));
 	}
 
 	[Fact]

@@ -365,24 +365,6 @@ public class LevelProgressTests : MenuTest
 		Assert.True(Logged("Last index = 17"));
 		Assert.Equal((int)LevelStatus.completed, PlayerPrefs.GetInt("tutorial_levelStatus"));
 	}
-
-	[Fact]
-	public void RecordsKeepTheBetterValue()
-	{
-		PlayedLevel11();
-		ObjectCounterManager.SetCurrentLevel("level1-1");
-		ObjectCounterManager.Add(CountedObjectType.score, 900);
-		ObjectCounterManager.Add(CountedObjectType.usedLives, 3);
-		ObjectCounterManager.SaveAll();
-		ObjectCounterManager.ReportLevelTime(140f);
-		ObjectCounterManager.SetCurrentLevel("level1-1");
-		ObjectCounterManager.Add(CountedObjectType.usedLives, 2);
-		ObjectCounterManager.SaveAll();
-		ObjectCounterManager.ReportLevelTime(100f);
-		Assert.Equal(1200, ObjectCounterManager.GetRecord(CountedObjectType.score));
-		Assert.Equal(2, ObjectCounterManager.GetRecord(CountedObjectType.usedLives));
-		Assert.Equal(100f, ObjectCounterManager.GetRecordTime());
-	}
 }
 
 public class BuyNowTests : MenuTest

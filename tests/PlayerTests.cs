@@ -87,16 +87,42 @@ public class PlayerTests : EngineTest
 		Host.Wait(2f);
 		Assert.InRange(Pos.y, -0.05f, 0.05f);
 
-		// The right arrow runs him right; the pad's jump button jumps.
+		// The arrows run him; the pad's jump button jumps.
 		float x = Pos.x;
 		Host.HoldKey(KeyCode.RightArrow, true);
 		Host.Wait(0.5f);
 		Host.HoldKey(KeyCode.RightArrow, false);
 		Assert.True(Pos.x > x + 2f, "ran to " + Pos.x);
+		// The left arrow turns him left, though the tapped point lies to his right.
+		x = Pos.x;
+		Host.HoldKey(KeyCode.LeftArrow, true);
+		Host.Wait(0.3f);
+		Host.HoldKey(KeyCode.LeftArrow, false);
+		Assert.True(Pos.x < x && _ninja.GetComponent<AnimatedSprite>().GetFlipX(), "ran to " + Pos.x);
 		Host.Wait(1f);
 		Host.PressKey(KeyCode.JoystickButton0);
 		Host.Wait(0.4f);
 		Assert.True(Pos.y > 2f, "pad jump to " + Pos);
+	}
+
+	[Fact]
+	public void TheThrowGestureThrowsAShurikenTowardItsEndOnlyWithTheAbility()
+	{
+		for (int picked = 0; picked < 2; picked++)
+		{
+			// A touch that starts on him and is released far away at once.
+			Vector3 start = Pos;
+			Host.SetTouches(TouchPhase.Began, Gui(start));
+			Host.Step();
+			Host.SetTouches(TouchPhase.Ended, Gui(start + new Vector3(6f, 1f, 0f)));
+			Host.Wait(0.2f);
+			GameObject star = GameObject.Find("Shuriken(Clone)");
+			Assert.Equal(picked == 1, star != null);
+			if (star != null)
+				Assert.True(star.transform.position.x > start.x + 3f, "star at " + star.transform.position);
+			_ninja.SendMessage("PickedShuriken", 1f);
+			Host.Wait(1f);
+		}
 	}
 
 	[Theory]
@@ -240,12 +266,14 @@ public class PlayerTests : EngineTest
 		Host.Wait(2f);
 		Assert.Equal(2f, _ninja.transform.localScale.y, 1);
 
-		// Pink glass: invincible for 16 s, hits cost nothing.
+		// Pink glass: twice his size and invincible for 16 s, hits cost nothing.
 		_ninja.SendMessage("PickedPinkGlass", 1f);
 		_ninja.SendMessage("ReceiveHit", new HitInfo(enemy, 2f));
 		Host.Wait(1f);
 		Assert.Equal(5f, energy.localScale.x);
+		Assert.Equal(4f, _ninja.transform.localScale.y, 1);
 		Host.Wait(16f);
+		Assert.Equal(2f, _ninja.transform.localScale.y, 1);
 		_ninja.SendMessage("ReceiveHit", new HitInfo(enemy, 2f));
 		Host.Wait(1f);
 		Assert.Equal(3f, energy.localScale.x);

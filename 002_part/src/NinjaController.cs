@@ -968,7 +968,7 @@ public class NinjaController : StateMachineAndSprite
 								isRunning = false;
 							} }
 							
-				   			Reorient(targetPosition);
+				   			Reorient(targetGoingPosition);
 				   		} else {
 				   			// Goto input must stop for 0.1 s before walking gives way to idle.
 				   			if ( Time.time - isGoingTime > 0.1f ) {  				
@@ -2068,10 +2068,10 @@ public class NinjaController : StateMachineAndSprite
 
 		Transform instancedTransform = (Transform) Instantiate(FX_Invincible, transform.position, Quaternion.identity);	
 		instancedTransform.parent = transform;
-		scaleEnlarge = new Vector3(2, 2, 2);
 		SoundManager.Instance().PlaySound(transform.position, SFX_Invincible, 1);
 
    		ResetEnergy();
+		scaleEnlarge = new Vector3(2, 2, 2);
 
 		yield return new WaitForSeconds(16);
 	

@@ -161,6 +161,7 @@ public class TouchActionController : MonoBehaviour {
 					// A throw only fires within 0.5 seconds of its start or of the last flick,
 					// which resets the window.
 					if(Time.time - ThrowingTime<=0.5f) {
+						TargetObject.SendMessage("Throw", WorldTouch);
 						hitAttack = Physics.Linecast(TargetObject.transform.position, WorldTouch, out hitAttack_hit, LayerFlagAttackMode);
 						bool hitEnemy = hitAttack && hitAttack_hit.transform.gameObject.layer==9;
 						if(hitEnemy) {

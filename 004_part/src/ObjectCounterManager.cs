@@ -5,7 +5,7 @@ using System.Collections;
 /// Counts what the player collects in the current level and keeps each level's records in
 /// PreviewLabs.PlayerPrefs, under the keys LevelManager's save string reads ("coin|level1-1",
 /// "level1-1|timerecord", ...). A record only changes for a better value: higher, except used lives
-/// and time, where lower is better and 0 means no record yet.
+/// and time, where lower is better; a time of 0 means no record yet.
 /// </summary>
 public static class ObjectCounterManager
 {
@@ -75,7 +75,7 @@ public static class ObjectCounterManager
 			int value = _counters[i];
 			bool better;
 			if (type == CountedObjectType.usedLives) {
-				better = record == 0 || value < record;
+				better = !PreviewLabs.PlayerPrefs.HasKey(key) || value < record;
 			} else {
 				better = value > record;
 			}

@@ -290,10 +290,19 @@ namespace UnityEngine
 			return !mb._started && mb._awoken && mb.enabled && !mb.IsDestroyed && mb.gameObject.activeInHierarchy;
 		}
 
+		static bool Runs(MonoBehaviour mb)
+		{
+			return mb._started && mb.enabled && !mb.IsDestroyed && mb.gameObject.activeInHierarchy;
+		}
+
+		/// <summary>
+		/// As in Unity, a script enabled or activated during a pass is first called in the next pass;
+		/// one disabled during it is not called.
+		/// </summary>
 		static void ForEachBehaviour(string message)
 		{
-			foreach (MonoBehaviour mb in Behaviours.ToArray())
-				if (mb._started && mb.enabled && !mb.IsDestroyed && mb.gameObject.activeInHierarchy)
+			foreach (MonoBehaviour mb in Behaviours.Where(Runs).ToArray())
+				if (Runs(mb))
 				{
 					GUI.BeginScript(mb);
 					CallLogged(mb, message);
