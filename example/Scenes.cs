@@ -90,8 +90,6 @@ public static partial class Scenes
 	/// <summary>The sound manager with its two players, kept across scenes by the game itself.</summary>
 	public static void SoundManagerObject()
 	{
-		if (GameObject.Find("SoundManagerSingleton") != null)
-			return;
 		GameObject sound = Root("SoundManagerSingleton");
 		Child(sound, "SoundPlayer").AddComponent<AudioSource>();
 		Child(sound, "MusicPlayer").AddComponent<AudioSource>();

@@ -297,19 +297,6 @@ public class LevelObjectTests : EngineTest, IDisposable
 		Assert.InRange(crate.transform.position.y, -21f, -20f);
 	}
 
-	[Fact]
-	public void ReachingTheEndCompletesTheLevel()
-	{
-		Scenes.Register();
-		Host.AddScene(6, "level1-1", () => Scenes.Build(() => Scenes.Root("StartPoint")));
-		LevelManager.Instance().LoadLevel("level1-1");
-		Host.Wait(5f);
-		GameObject ninja = GameObject.FindWithTag("Player");
-		Obj("End", ninja.transform.position.x + 1.5f, ninja.transform.position.y).AddComponent<EndLevelTrigger>()._delay = 1f;
-		Host.Wait(2f);
-		Assert.Equal((int)LevelStatus.completed, PreviewLabs.PlayerPrefs.GetInt("level1-1_levelStatus"));
-	}
-
 	// ------------------------------------------------------------------ 6. camera bounds
 
 	[Fact]

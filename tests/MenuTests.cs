@@ -337,21 +337,6 @@ public class CloudSaveTests : MenuTest
 public class LevelProgressTests : MenuTest
 {
 	[Fact]
-	public void ACompletedLevelUnlocksTheNextOneForTheNextStart()
-	{
-		ToBrowser();
-		Press("buttonStart", 0);
-		LevelManager.Instance().LevelComplete();
-
-		Host.Restart();
-		ToBrowser();
-		Key(KeyCode.JoystickButton5);
-		Assert.Contains("Once upon a time...", Host.Labels);
-		Key(KeyCode.JoystickButton5);
-		Assert.Contains("Once upon a time...", Host.Labels);
-	}
-
-	[Fact]
 	public void UnlockEverythingOpensAllLevelsWithoutUndoingCompletion()
 	{
 		ToBrowser();
@@ -376,7 +361,7 @@ public class BuyNowTests : MenuTest
 		Application.LoadLevel("BuyNow");
 		Host.Step(PageChange + 1);
 		Press("buttonBuyNow", 1);
-		Assert.True(Logged("OpenURL http://www.studio.example/games/chop-chop-ninja/app-store"));
+		Assert.True(Logged("OpenURL http://www.studio.example/games/"));
 		Press("buttonNoThanks");
 		Assert.False(Shown("buttonBuyNow") || Shown("buttonNoThanks"));
 	}

@@ -11,10 +11,6 @@ public class PlayGameServicesManager : ManagerSingleton<PlayGameServicesManager>
 	protected override void Awake()
 	{
 		base.Awake();
-		// A duplicate is being destroyed by the base Awake and must not listen.
-		if (_instance != this)
-			return;
-
 		IsSignedIn = PlayGameServices.isSignedIn();
 		GPGManager.authenticationSucceededEvent += authenticationSucceededEvent;
 		GPGManager.userSignedOutEvent += userSignedOutEvent;

@@ -11,11 +11,4 @@ public class PlayHavenWrapper : ManagerSingleton<PlayHavenWrapper>
 	{
 		Debug.Log("PlayHavenWrapper: OpenRequest, no ad is shown");
 	}
-
-	protected override void InitOnInstantiate()
-	{
-		base.InitOnInstantiate();
-		// Kept across scene loads, like FuseWrapper.
-		DontDestroyOnLoad(this.gameObject);
-	}
 }

@@ -39,7 +39,6 @@ namespace UnityEngine
 
 		public float speed
 		{
-			internal get { return _speed; }
 			set
 			{
 				_time = time;

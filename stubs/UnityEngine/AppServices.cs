@@ -36,7 +36,8 @@ namespace UnityEngine
 
 	public enum NetworkReachability
 	{
-		NotReachable = 0
+		NotReachable = 0,
+		ReachableViaLocalAreaNetwork = 2
 	}
 
 	public sealed class Application
@@ -48,7 +49,7 @@ namespace UnityEngine
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		public static string persistentDataPath { get { return _persistentDataPath; } }
 		/// <summary>No network here, but the online services' stand-ins answer: reachable (Unity's ReachableViaLocalAreaNetwork, 2).</summary>
-		public static NetworkReachability internetReachability { get { return (NetworkReachability)2; } }
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static bool isLoadingLevel { get { return _isLoadingLevel; } }
 		public static int loadedLevel { get { return _loadedLevel; } }
 
@@ -83,10 +84,7 @@ namespace UnityEngine
 
 	public sealed class Resources
 	{
-		static readonly string[] _textExtensions = { ".txt", ".csv", ".json", ".xml", ".bytes", ".html", ".htm" };
-		static readonly string[] _imageExtensions = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".gif", ".bmp" };
-
-		/// <summary>A file under Resources/ with that path and any extension: text gives a TextAsset, an image a Texture2D.</summary>
+		/// <summary>A file under Resources/ with that path: a .png gives a Texture2D, a .csv a TextAsset.</summary>
 		public static Object Load(string path)
 		{
 			string dir = Path.Combine(Host.ResourcesRoot, Path.GetDirectoryName(path) ?? "");
@@ -96,14 +94,7 @@ namespace UnityEngine
 			string file = Directory.GetFiles(dir).OrderBy(f => f).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == stem);
 			if (file == null)
 				return null;
-			string ext = Path.GetExtension(file).ToLowerInvariant();
-			Object asset;
-			if (_imageExtensions.Contains(ext))
-				asset = new Texture2D(1, 1);
-			else if (_textExtensions.Contains(ext))
-				asset = new TextAsset(File.ReadAllText(file));
-			else
-				asset = new AudioClip();
+			Object asset = file.EndsWith(".png") ? new Texture2D(1, 1) : (Object)new TextAsset(File.ReadAllText(file));
 			asset.name = stem;
 			return asset;
 		}

@@ -78,7 +78,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					bool serialized = f.IsPublic && !f.IsNotSerialized && !f.IsInitOnly;
+					bool serialized = f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly;
 					if (!serialized || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(ICollection).IsAssignableFrom(f.FieldType) && !f.FieldType.IsArray && !f.FieldType.IsGenericType)
 						continue;
 					object v = f.GetValue(this);

@@ -14,24 +14,9 @@ namespace UnityEngine
 		LeftArrow = 276,
 		JoystickButton0 = 330,
 		JoystickButton1 = 331,
-		JoystickButton2 = 332,
-		JoystickButton3 = 333,
 		JoystickButton4 = 334,
 		JoystickButton5 = 335,
-		JoystickButton6 = 336,
-		JoystickButton7 = 337,
-		JoystickButton8 = 338,
-		JoystickButton9 = 339,
-		JoystickButton10 = 340,
-		JoystickButton11 = 341,
-		JoystickButton12 = 342,
-		JoystickButton13 = 343,
-		JoystickButton14 = 344,
-		JoystickButton15 = 345,
-		JoystickButton16 = 346,
-		JoystickButton17 = 347,
-		JoystickButton18 = 348,
-		JoystickButton19 = 349
+		JoystickButton7 = 337
 	}
 
 	public enum TouchPhase

@@ -209,12 +209,12 @@ namespace UnityEngine
 
 	public sealed class ConfigurableJoint : Joint
 	{
-		public ConfigurableJointMotion xMotion { internal get; set; } = ConfigurableJointMotion.Free;
-		public ConfigurableJointMotion yMotion { internal get; set; } = ConfigurableJointMotion.Free;
-		public ConfigurableJointMotion zMotion { internal get; set; } = ConfigurableJointMotion.Free;
-		public ConfigurableJointMotion angularXMotion { internal get; set; } = ConfigurableJointMotion.Free;
-		public ConfigurableJointMotion angularYMotion { internal get; set; } = ConfigurableJointMotion.Free;
-		public ConfigurableJointMotion angularZMotion { internal get; set; } = ConfigurableJointMotion.Free;
+		public ConfigurableJointMotion xMotion { set { } }
+		public ConfigurableJointMotion yMotion { set { } }
+		public ConfigurableJointMotion zMotion { set { } }
+		public ConfigurableJointMotion angularXMotion { set { } }
+		public ConfigurableJointMotion angularYMotion { set { } }
+		public ConfigurableJointMotion angularZMotion { set { } }
 	}
 
 	public class Physics

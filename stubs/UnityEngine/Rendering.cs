@@ -92,7 +92,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		internal Renderer _owner;
-		internal Shader _shader;
 		internal Dictionary<string, Color> _colors = new Dictionary<string, Color>();
 		internal Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
 		internal Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
@@ -123,11 +122,7 @@ namespace UnityEngine
 			set { _textures["_MainTex"] = value; }
 		}
 
-		public Shader shader
-		{
-			internal get { return _shader; }
-			set { _shader = value; }
-		}
+		public Shader shader { set { } }
 
 		public void SetColor(string propertyName, Color color) { _colors[propertyName] = color; }
 		public void SetTexture(string propertyName, Texture texture) { _textures[propertyName] = texture; }
@@ -198,7 +193,6 @@ namespace UnityEngine
 	{
 		internal MeshFilter _owner;
 		internal Vector3[] _vertices = new Vector3[0];
-		internal Vector2[] _uv = new Vector2[0];
 		internal int[] _triangles = new int[0];
 		internal Color[] _colors = new Color[0];
 
@@ -214,7 +208,7 @@ namespace UnityEngine
 		}
 
 		public Vector3[] vertices { set { _vertices = (Vector3[])value.Clone(); } }
-		public Vector2[] uv { set { _uv = (Vector2[])value.Clone(); } }
+		public Vector2[] uv { set { } }
 		public int[] triangles { set { _triangles = (int[])value.Clone(); } }
 		public Color[] colors { set { _colors = (Color[])value.Clone(); } }
 		public int vertexCount { get { return _vertices.Length; } }
@@ -222,7 +216,6 @@ namespace UnityEngine
 		public void Clear()
 		{
 			_vertices = new Vector3[0];
-			_uv = new Vector2[0];
 			_triangles = new int[0];
 			_colors = new Color[0];
 		}
@@ -256,7 +249,7 @@ namespace UnityEngine
 	public sealed class TextMesh : Component
 	{
 		public string text { internal get; set; } = "";
-		public Font font { internal get; set; }
+		public Font font { set { } }
 	}
 
 	public sealed class Camera : Behaviour
