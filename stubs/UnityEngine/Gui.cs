@@ -77,7 +77,7 @@ namespace UnityEngine
 		static int _buttonsOfScript;
 		static (MonoBehaviour, int)? _pressed;
 
-		/// <summary>Called before each script's OnGUI: its buttons are counted from 0.</summary>
+		/// <summary>Called before each script's call in a pass (only OnGUI draws): its buttons are counted from 0.</summary>
 		internal static void BeginScript(MonoBehaviour script)
 		{
 			_script = script;
