@@ -405,6 +405,11 @@ public class Part1Tests : EngineTest
 		Host.SetTouches(TouchPhase.Ended, touch);
 		Host.Step();
 		Assert.Null(picker.picked[0]);
+		// In slow motion a frame may run no physics step: a touch is still picked in its first frame.
+		Time.timeScale = 0.5f;
+		Host.SetTouches(TouchPhase.Began, touch);
+		Host.Step();
+		Assert.Equal(crate.transform, picker.picked[0]);
 	}
 
 	[Fact]

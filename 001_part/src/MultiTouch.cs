@@ -20,7 +20,7 @@ public class MultiTouch :  MonoBehaviour
 
 	public float test;
 
-	public virtual void  FixedUpdate ()
+	public virtual void  Update ()
 	{
 		var hit = new RaycastHit();
 		var pos = new Vector3();
