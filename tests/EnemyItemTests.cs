@@ -177,6 +177,21 @@ public class EnemyItemTests : EngineTest
 			Host.Wait(0.2f);
 		}
 		Assert.False(crab.IsState(crab.StateUpSideDown));
+
+		// A hit and a bump in the same frame, idle or walking: the hit is answered, not replaced by
+		// an attack.
+		Host.Wait(1f);
+		foreach (float walking in new[] { 0f, 1000f })
+		{
+			crab.actWalking = walking;
+			Host.Step();
+			Assert.True(crab.IsState(walking > 0f ? crab.StateWalk : crab.StateIdle));
+			crab.SendMessage("Bumped", Ninja);
+			crab.SendMessage("ReceiveHit", Hit(1f));
+			Host.Step();
+			Assert.True(crab.IsState(crab.StateReceive));
+			Host.Wait(1f);
+		}
 	}
 
 	[Fact]
@@ -199,6 +214,9 @@ public class EnemyItemTests : EngineTest
 		Host.Wait(0.1f);
 		Object[] halves = Object.FindObjectsOfType(typeof(ArcherController));
 		Assert.Equal(2, halves.Length);
+		Host.Wait(0.5f);
+		foreach (ArcherController half in halves)
+			Assert.InRange(half.transform.localScale.y, 1f, 1.2f);
 		foreach (ArcherController half in halves)
 			half.SendMessage("ReceiveHit", Hit(2f));
 		Host.Wait(1.5f);
@@ -213,7 +231,11 @@ public class EnemyItemTests : EngineTest
 		archer.ReceiveMax = 3;
 		archer.Disappearing = false;
 		Scenes.Place(_world, "Tower", 12f, 3f).AddComponent<Tower>();
-		Host.Step();
+		// Idle with no shot to take, he sets off walking.
+		archer.actShoot = 0f;
+		archer.actWalking = 100f;
+		Host.Step(2);
+		Assert.True(archer.IsState(archer.StateWalk));
 		archer.SendMessage("ReceiveHit", Hit(1f));
 		Host.Wait(1.3f);
 		Assert.Equal(12f, archer.transform.position.x, 1);
@@ -224,6 +246,10 @@ public class EnemyItemTests : EngineTest
 		archer.SendMessage("ReceiveHit", Hit(3f));
 		Host.Wait(0.1f);
 		Assert.True(archer.IsState(archer.StateDead));
+		Assert.Equal("3000", Text("HUD_Score"));
+		// A hit on the dead body does not kill him again.
+		archer.SendMessage("ReceiveHit", Hit(3f));
+		Host.Wait(0.1f);
 		Assert.Equal("3000", Text("HUD_Score"));
 	}
 
@@ -415,14 +441,19 @@ public class EnemyItemTests : EngineTest
 		Assert.NotNull(GameObject.Find("FX_RocketBurnt(Clone)"));
 		Assert.True(Logged("PlayClipAtPoint SFX_RocketBurnt volume 2"));
 
-		// A glued platform goes on the backpack too, and a hit drops it back into the world.
+		// A glued platform goes on the backpack too, beside an item of another slot, and a hit drops
+		// both back into the world.
 		Host.Wait(2f);
 		GameObject glue = Equipment(_world, "Glue", Ninja.transform.position);
 		glue.AddComponent<GlueMovingPlatform>();
+		GameObject helmet = Equipment(_world, "Helmet", Ninja.transform.position);
+		helmet.AddComponent<ItemEquip>().Slot = 2;
 		Host.Wait(0.1f);
 		Assert.Same(backpack, glue.transform.parent);
+		Assert.Same(backpack, helmet.transform.parent);
 		Ninja.SendMessage("ReceiveHit", new HitInfo(_world, 1f));
 		Assert.Same(_world.transform, glue.transform.parent);
+		Assert.Same(_world.transform, helmet.transform.parent);
 		Assert.NotNull(glue.transform.Find("Collider"));
 	}
 

@@ -291,7 +291,11 @@ public class LevelObjectTests : EngineTest, IDisposable
 		GameObject crate = Box("Crate", 22f, -20f);
 		crate.AddComponent<Rigidbody>();
 		crate.AddComponent<Spawning>();
-		Host.Wait(2.7f);
+		// Slowed to half speed while he is inside the pass (230 frames: 2.3 s), he still lands on the
+		// ledge once through it.
+		Host.Wait(0.4f);
+		Time.timeScale = 0.5f;
+		Host.Step(230);
 		Assert.InRange(ninja.transform.position.y, 4.7f, 4.8f);
 		Assert.Null(GameObject.Find("Crab"));
 		Assert.InRange(crate.transform.position.y, -21f, -20f);
@@ -491,6 +495,13 @@ public class LevelObjectTests : EngineTest, IDisposable
 		Assert.True(arena.audio.isPlaying);
 		Assert.InRange(arena.audio.volume, 0.1f, 0.2f);
 		Assert.InRange(music.volume, 0.2f, 0.28f);
+		// Out and straight back in: the music goes on from its volume.
+		Vector3 inside = ninja.transform.position;
+		ninja.SendMessage("SetNewPosition", new Vector3(50f, 0f, 0f));
+		Host.Step(2);
+		ninja.SendMessage("SetNewPosition", inside);
+		Host.Step(2);
+		Assert.InRange(arena.audio.volume, 0.05f, 0.2f);
 		UnityEngine.Object.Destroy(crab);
 		Host.Wait(1f);
 		Assert.Equal(0f, arena.audio.volume);

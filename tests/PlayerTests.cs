@@ -158,7 +158,9 @@ public class PlayerTests : EngineTest
 		Assert.Equal(1, Played("SFX_ReverseKick"));
 		Host.Wait(1f);
 
-		// With the sword and super attack the third strike of a chain is a sword cut: 3 x 2.
+		// With the sword and super attack the third strike of a chain is a sword cut, 3 x 2, which
+		// strikes already in its first 0.16 s and again once it reaches the enemy; the camera's
+		// damping is back to normal after it.
 		_ninja.SendMessage("PickedSword", 1f);
 		_ninja.SendMessage("PickedSuperAttack", 1f);
 		enemy.Damage.Clear();
@@ -168,8 +170,9 @@ public class PlayerTests : EngineTest
 			Host.Wait(0.3f);
 		}
 		Host.Wait(1f);
-		Assert.Equal(new float[] { 2, 2, 6 }, enemy.Damage);
+		Assert.Equal(new float[] { 2, 2, 6, 6 }, enemy.Damage);
 		Assert.Equal(1, Played("SFX_Sword"));
+		Assert.Equal(0.1f, _camera._cameraDampingX);
 	}
 
 	[Fact]

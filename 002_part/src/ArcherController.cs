@@ -311,13 +311,11 @@ public class ArcherController : StateMachineAndMesh
 		}
 		else if (evt == UPDATE)
 		{
-			// There is no else here, so a hit in the same frame can still be followed by a bump or
-			// shoot transition.
 			if (UnityEngine.Time.frameCount - FrameReceiveHit < MinimalFrameCount)
 			{
 				ChangeState(StateReceive);
 			}
-			if (UnityEngine.Time.frameCount - FrameBumped < MinimalFrameCount)
+			else if (UnityEngine.Time.frameCount - FrameBumped < MinimalFrameCount)
 			{
 				Reorient(ninja.transform.position);
 				ChangeState(StateShoot);
@@ -367,7 +365,7 @@ public class ArcherController : StateMachineAndMesh
 			{
 				ChangeState(StateReceive);
 			}
-			if (UnityEngine.Time.frameCount - FrameBumped < MinimalFrameCount)
+			else if (UnityEngine.Time.frameCount - FrameBumped < MinimalFrameCount)
 			{
 				Reorient(ninja.transform.position);
 				ChangeState(StateShoot);
@@ -382,9 +380,9 @@ public class ArcherController : StateMachineAndMesh
 					ChangeState(StateShoot);
 				}
 			}
-			else
+			else if (RandomAction(actWalking))
 			{
-				RandomAction(actWalking);
+				ChangeState(StateWalk);
 			}
 		}
 	}
@@ -456,6 +454,7 @@ public class ArcherController : StateMachineAndMesh
 				UnityEngine.Vector3 localScale = transform.localScale;
 				localScale.z = 1f;
 				transform.localScale = localScale;
+				targetScale = localScale;
 				float x = transform.position.x;
 				UnityEngine.Vector3 position = transform.position;
 				// Shifting left by half the new width is the first half of centring the pair on
@@ -536,8 +535,8 @@ public class ArcherController : StateMachineAndMesh
 		// Fractional damage is truncated when the running total is cast to int.
 		ReceiveCount = (int)(ReceiveCount + ReceiveHitInfo.damage);
 		// Reaching ReceiveMax forces the receive state even from shooting or walking. A
-		// disappearing archer is left alone.
-		if (ReceiveCount >= ReceiveMax && !IsState(StateDisappear))
+		// disappearing or dead archer is left alone.
+		if (ReceiveCount >= ReceiveMax && !IsState(StateDisappear) && !IsState(StateDead))
 		{
 			TriggerState(StateReceive);
 		}

@@ -13,16 +13,23 @@ public class AreaMusic : MonoBehaviour
     float targetVolume;
     int enemyCount;
     float oldTimeScale;
+    bool tracking;
     
     public virtual void Awake()
     {
         oldTimeScale = Time.timeScale;
     }
 
+    // Kept each frame, so only the trigger events of the frame the time scale changes are dropped.
+    public virtual void Update()
+    {
+        oldTimeScale = Time.timeScale;
+    }
+
     public virtual void OnTriggerEnter(Collider other)
     {
-        // Any event that arrives in a call where the time scale differs from the one seen at the
-        // previous event is dropped, so entries and exits fired while time is being changed are
+        // Any event that arrives in a frame where the time scale differs from the one seen at the
+        // previous frame is dropped, so entries and exits fired while time is being changed are
         // not counted.
         float previousTimeScale = oldTimeScale;
         oldTimeScale = Time.timeScale;
@@ -37,9 +44,9 @@ public class AreaMusic : MonoBehaviour
             // With no enemies left the area music stays silent, but the coroutine still runs and
             // feeds the modifier.
             targetVolume = (enemyCount <= 0 ? 0 : 1f);
-            // Each qualifying entry starts another coroutine, and each one restarts playback from
-            // zero volume.
-            StartCoroutine_Auto(TrackVolume());
+            // An entry while the music still plays or fades keeps that coroutine, which follows
+            // the new target from the current volume.
+            if (!tracking) StartCoroutine_Auto(TrackVolume());
         }
     }
 
@@ -61,6 +68,7 @@ public class AreaMusic : MonoBehaviour
 
     public virtual IEnumerator TrackVolume()
     {
+        tracking = true;
         audio.volume = 0;
         audio.Play();
         yield return new WaitForSeconds(Random.Range(0, 1f));
@@ -81,7 +89,9 @@ public class AreaMusic : MonoBehaviour
             SoundManager.Instance().SetMusicModifier(1f - audio.volume);
             yield return new WaitForSeconds(0.1f);
         }
+        SoundManager.Instance().SetMusicModifier(1f);
         audio.Stop();
+        tracking = false;
     }
 
     public virtual void Main()

@@ -13,6 +13,12 @@ public class CollisionIgnore : MonoBehaviour
         oldTimeScale = Time.timeScale;
     }
 
+    // Kept each frame, so only the trigger events of the frame the time scale changes are dropped.
+    public virtual void Update()
+    {
+        oldTimeScale = Time.timeScale;
+    }
+
     public virtual void IgnoreCollision(Collider c1, Collider c2, bool v)
     {
         // Physics.IgnoreCollision is only called when both objects are active in the hierarchy.

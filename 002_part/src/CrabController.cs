@@ -187,10 +187,12 @@ public class CrabController : StateMachineAndMesh {
 			break;
 		case UPDATE:
 			VerifyState();
+			// A claw strike or a hit that VerifyState started ends this update.
+			if (!IsState(StateWalk)) break;
 			if (UnityEngine.Time.frameCount - FrameReceiveHit < MinimalFrameCount) 
 				ChangeState(StateReceive);
 			// A bump from the player is answered with an attack ahead of any random choice.
-			if (UnityEngine.Time.frameCount - FrameBumped < MinimalFrameCount) 
+			else if (UnityEngine.Time.frameCount - FrameBumped < MinimalFrameCount) 
 				ChangeState(StateAttack);
 			else if (RandomAction(actAttack))
 				ChangeState(StateAttack);
@@ -216,9 +218,10 @@ public class CrabController : StateMachineAndMesh {
 			break;
 		case UPDATE:
 			VerifyState();
+			if (!IsState(StateIdle)) break;
 			if (UnityEngine.Time.frameCount - FrameReceiveHit < MinimalFrameCount) 
 				ChangeState(StateReceive);
-			if (UnityEngine.Time.frameCount - FrameBumped < MinimalFrameCount) 
+			else if (UnityEngine.Time.frameCount - FrameBumped < MinimalFrameCount) 
 				ChangeState(StateAttack);
 			else if (dist < 15 && RandomAction(actAttack))
 				ChangeState(StateAttack);
@@ -432,9 +435,10 @@ public class CrabController : StateMachineAndMesh {
 	public override void PostStateUpdate() {
 		rigidbody.velocity = velocity;
 		int z = 0;
-		// The crab is held on the z = 0 plane and may rotate only around z, which keeps it in the
-		// side-scrolling plane.
-		transform.position = new UnityEngine.Vector3(transform.position.x, transform.position.y, z);
+		// The crab is held on the z = 0 plane, until it dies, and may rotate only around z, which
+		// keeps it in the side-scrolling plane.
+		if (repostionZ)
+			transform.position = new UnityEngine.Vector3(transform.position.x, transform.position.y, z);
 
 		int xAng = 0;
 		transform.localEulerAngles = new UnityEngine.Vector3(xAng,transform.localEulerAngles.y,transform.localEulerAngles.z);

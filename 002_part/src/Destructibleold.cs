@@ -44,9 +44,9 @@ public class Destructibleold : MonoBehaviour
             {
                 StartCoroutine_Auto(Shake(owner.transform.position));
             }
-            // Breaks on the ReceiveMax-th counted hit; with the default of 5, the fifth hit
+            // Breaks on the ReceiveMax-th counted hit, once; with the default of 5, the fifth hit
             // destroys it.
-            if (ReceiveCount >= ReceiveMax)
+            if (ReceiveCount == ReceiveMax)
             {
                 foreach (Transform t in FX_Destroyed)
                 {

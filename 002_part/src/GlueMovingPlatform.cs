@@ -12,6 +12,8 @@ public class GlueMovingPlatform : MonoBehaviour
     public AudioClip SFX_Equip;
     float oldTimeScale;
     virtual public void Awake() { oldTimeScale = Time.timeScale; }
+    // Kept each frame, so only the trigger events of the frame the time scale changes are dropped.
+    virtual public void Update() { oldTimeScale = Time.timeScale; }
     virtual public void OnTriggerEnter(Collider other)
     {
         float temp = oldTimeScale;

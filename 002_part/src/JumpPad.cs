@@ -16,9 +16,14 @@ public class JumpPad : MonoBehaviour
 	    oldTimeScale = Time.timeScale;
 	}
 
+	public virtual void Update()
+	{
+	    oldTimeScale = Time.timeScale;
+	}
+
 	public virtual IEnumerator OnTriggerEnter (Collider other)
 	{
-	    // Ignores entries in the frame where Time.timeScale has changed since the last entry, such
+	    // Ignores entries in the frame where Time.timeScale has changed since the last frame, such
 	    // as after a pause or resume.
 	    float ots = oldTimeScale;
 	    oldTimeScale = Time.timeScale;

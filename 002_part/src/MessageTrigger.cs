@@ -19,9 +19,14 @@ public class MessageTrigger : MonoBehaviour
 	    oldTimeScale = Time.timeScale;
 	}
 
+	public virtual void Update()
+	{
+	    oldTimeScale = Time.timeScale;
+	}
+
 	public virtual void OnTriggerEnter (Collider other)
 	{
-	    // Skips the entry in the frame where Time.timeScale changed since the previous entry.
+	    // Skips the entry in the frame where Time.timeScale changed since the previous frame.
 	    float ots = oldTimeScale;
 	    oldTimeScale = Time.timeScale;
 	    if (Time.timeScale != ots) return;

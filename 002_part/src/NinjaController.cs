@@ -243,6 +243,7 @@ public class NinjaController : StateMachineAndSprite
 			   			if (strikeCount % 3 == 2 || IsFinishingBlow()) {
 			   				if (IsActiveAbility(Ability.Sword)) {
 			   					ChangeState(StateSwordStrike);
+			   					return;
 			   				} else {
 			   					AnimationReverseKick();
 			   				}
@@ -1682,6 +1683,7 @@ public class NinjaController : StateMachineAndSprite
 					if (!IsState(StateDie)) {
 						attackingEnemy = collision.gameObject;
 						attackingDamage = 0.5f;
+						attackingHitInfo = null;
 				   				
 						collision.gameObject.SendMessage("Hurt", gameObject, SendMessageOptions.DontRequireReceiver);
 						ChangeState(StateReceiveHit);
@@ -1974,8 +1976,9 @@ public class NinjaController : StateMachineAndSprite
 	}
 	
 	public override void UnequipAll( ) {
-		foreach (Transform backpack in Backpack) { 
-			Unequip(backpack.gameObject);  
+		// Each item leaves the backpack, so the first child is always the next one.
+		while (Backpack.childCount > 0) { 
+			Unequip(Backpack.GetChild(0).gameObject);  
 			continue;
 		}
 	}

@@ -58,13 +58,13 @@ public class Propeller : MonoBehaviour
 		// so the push can hold the player up.
 		ninja.rigidbody.velocity = Vector3.Lerp (ninja.rigidbody.velocity, kv - Physics.gravity * Time.deltaTime * 10, 0.1f);
 		FuelTime -= Time.deltaTime;
-		if(FuelTime<0){
+		// Only the call that burns the last fuel starts the burnout.
+		if(FuelTime<0 && FuelTime+Time.deltaTime>=0){
 			foreach(var o in FX_Destroyed){
 				Transform t= Instantiate(o, transform.position+new Vector3(0,0,0), Quaternion.identity) as Transform;
 			}
 			if(SFX_Destroyed) SoundManager.Instance().PlayOneShot(SFX_Destroyed, 2);
-			// Fuel below zero triggers the burnout on every later call too, until the object is
-			// destroyed after this delay.
+			// The object is destroyed after this delay.
 			yield return new WaitForSeconds (0.2f);
 			Destroy(gameObject);
 		}
@@ -90,8 +90,7 @@ public class Propeller : MonoBehaviour
 			yield return null;
 		}
 		propulsionFlame = 0;
-		// Resets to unit scale rather than the scale saved in Start.
-		transform.localScale = Vector3.one;
+		transform.localScale = baseScale;
 		if (FlameEmitter) FlameEmitter.emit = false;
 		if (SmokeEmitter) SmokeEmitter.emit = false;
 		if (SFX) SFX.Stop ();

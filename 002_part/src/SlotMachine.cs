@@ -63,20 +63,20 @@ public class SlotMachine : MonoBehaviour
 		t.position = new Vector3 (t.position.x, t.position.y, player.transform.position.z + .5f);
 		// The collider stays off for the first frames so the item is not caught right at the
 		// machine.
-		if (t.gameObject.collider) t.gameObject.collider.gameObject.SetActive (false);
+		if (t.gameObject.collider) t.gameObject.collider.enabled = false;
 
 		// Hand-integrated arc, at most 100 frames, ending when the item falls below the machine or
 		// is destroyed.
 		for (int i = 0; i < 100; i++) {
 			if (!t)
 				break;
-			if (i > 2 && t.gameObject.collider) t.gameObject.collider.gameObject.SetActive (true);
+			if (i > 2 && t.gameObject.collider) t.gameObject.collider.enabled = true;
 			v += Physics.gravity * Time.deltaTime;
 			t.position += v * Time.deltaTime;
 			if (t.position.y < floor)
 				break;
 			yield return null;
 		}
-		if (t && t.gameObject.collider) t.gameObject.collider.gameObject.SetActive (true);
+		if (t && t.gameObject.collider) t.gameObject.collider.enabled = true;
 	}
 }

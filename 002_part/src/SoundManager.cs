@@ -87,9 +87,8 @@ public class SoundManager : MonoBehaviour
 			if (listener != null)
 				p = go.transform.position;
 		}
-		// The sound option is applied here and again in PlaySound, so a 0.5 option yields 0.25
-		// volume.
-		PlaySound(p, SFX, 1.0f * soundMenuOption);
+		// PlaySound applies the sound option.
+		PlaySound(p, SFX, 1.0f);
 	}
 
 	public virtual bool IsMusicPlaying()

@@ -13,6 +13,12 @@ public class SpawnPoint : MonoBehaviour
 		oldTimeScale = Time.timeScale;
 	}
 
+	// Kept each frame, so only the trigger events of the frame the time scale changes are dropped.
+	public void Update ()
+	{
+		oldTimeScale = Time.timeScale;
+	}
+
 	/// <summary>
 	/// Fires for any collider but only the player sets the checkpoint, at most once every 4
 	/// seconds.
@@ -21,7 +27,7 @@ public class SpawnPoint : MonoBehaviour
 	{
 		float ots = oldTimeScale;
 		oldTimeScale = Time.timeScale;
-		// Skips the touch when the time scale changed since the last trigger, so pausing or
+		// Skips the touch when the time scale changed since the last frame, so pausing or
 		// resuming does not set the checkpoint.
 		if (Time.timeScale != ots)
 			yield break;

@@ -11,7 +11,7 @@ public class Spawning : MonoBehaviour
 
 	public void SetSpawnPoint (Vector3 p)
 	{
-		SpawnPoint = transform.position;
+		SpawnPoint = p;
 	}
 
 	public new void Update ()

@@ -19,10 +19,16 @@ public class Teleporter : MonoBehaviour
 		oldTimeScale = Time.timeScale;
 	}
 
+	// Kept each frame, so only the trigger events of the frame the time scale changes are dropped.
+	public virtual void Update() 
+	{
+		oldTimeScale = Time.timeScale;
+	}
+
 	public virtual void OnTriggerEnter( Collider other ) 
 	{
-		// A change in Time.timeScale since the last trigger event makes this call return early;
-		// the stored scale is updated first, so only the first event after a change is dropped.
+		// A change in Time.timeScale since the last frame makes this call return early, so only
+		// the events of the frame of a change are dropped.
 		float num = oldTimeScale;
 		oldTimeScale = Time.timeScale;
 		if ( Time.timeScale != num )

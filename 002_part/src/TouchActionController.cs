@@ -106,7 +106,7 @@ public class TouchActionController : MonoBehaviour {
 			}
 			
 			// Space stands in for a three-finger hold.
-			if(Input.GetKeyDown("space")) touchCount = 3;
+			if(Input.GetKey("space")) touchCount = 3;
 			
 			if(Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Return)) {
 				GameObject button = null;

@@ -8,9 +8,13 @@ public class TriggerEnterToParent : MonoBehaviour {
 		oldTimeScale = Time.timeScale;
 	}
 	
+	public virtual void Update() {
+		oldTimeScale = Time.timeScale;
+	}
+	
 	/// <summary>
-	/// Forwards only when the time scale is unchanged since the last trigger or Awake, so the first
-	/// hit after a pause is dropped.
+	/// Forwards only when the time scale is unchanged since the last frame, so a hit in the frame a
+	/// pause ends is dropped.
 	/// </summary>
 	public virtual void OnTriggerEnter(Collider other) {
 		float lastTimeScale = oldTimeScale;

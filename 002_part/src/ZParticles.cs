@@ -52,6 +52,8 @@ public class ZParticles : MonoBehaviour
 				// its slot.
 				if(!particle.obj) {
 					particle.obj = (GameObject)Instantiate(emitters[j].objs[Random.Range(0, emitters[j].objs.Length)], gameObject.transform.position, Quaternion.identity);
+					particle.obj.transform.parent = transform;
+					particle.mesh = ((MeshFilter)particle.obj.GetComponent(typeof(MeshFilter))).mesh;
 				}
 				particle.obj.SetActive(true);
 				particle.obj.transform.position = gameObject.transform.position;

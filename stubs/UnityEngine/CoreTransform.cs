@@ -143,9 +143,18 @@ namespace UnityEngine
 			return current;
 		}
 
+		public int childCount { get { return _children.Count; } }
+
+		public Transform GetChild(int index)
+		{
+			return _children[index];
+		}
+
+		/// <summary>As Unity's: by index, so a child moved out during the loop skips the one after it.</summary>
 		public IEnumerator GetEnumerator()
 		{
-			return new List<Transform>(_children).GetEnumerator();
+			for (int i = 0; i < _children.Count; i++)
+				yield return _children[i];
 		}
 	}
 }

@@ -59,6 +59,7 @@ namespace UnityEngine
 		internal static string KeyName(KeyCode key) { return key.ToString().ToLowerInvariant(); }
 
 		public static bool GetKey(KeyCode key) { return _keysHeld.Contains(KeyName(key)); }
+		public static bool GetKey(string name) { return _keysHeld.Contains(name.ToLowerInvariant()); }
 		public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(KeyName(key)); }
 		public static bool GetKeyDown(string name) { return _keysDown.Contains(name.ToLowerInvariant()); }
 		public static bool GetMouseButton(int button) { return button == 0 && _mouseHeld; }

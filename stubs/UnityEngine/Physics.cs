@@ -10,6 +10,8 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool isTrigger { internal get; set; }
+		/// <summary>A disabled collider takes no part in contacts or rays.</summary>
+		public bool enabled { internal get; set; } = true;
 
 		/// <summary>The shape's box in the object's own space, before scaling.</summary>
 		internal virtual void LocalBox(out Vector3 center, out Vector3 size)
@@ -271,7 +273,7 @@ namespace UnityEngine
 			bool found = false;
 			foreach (Collider c in Object.AllLive<Collider>())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0)
+				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0)
 					continue;
 				float t;
 				if (!RayEnters(ray, c.bounds, out t) || t > distance || (found && t >= hitInfo.distance))
@@ -345,7 +347,7 @@ namespace UnityEngine
 			foreach (Rigidbody body in Object.AllLive<Rigidbody>().ToList())
 				body.Integrate(dt);
 
-			List<Collider> colliders = Object.AllLive<Collider>().ToList();
+			List<Collider> colliders = Object.AllLive<Collider>().Where(c => c.enabled).ToList();
 			var bodies = colliders.Select(c => c.AttachedBody()).ToList();
 			var boxes = colliders.Select(c => c.bounds).ToList();
 			var now = new Dictionary<(Collider, Collider), Contact>();
