@@ -148,7 +148,13 @@ public class MainMenuTests : MenuTest
 	[Fact]
 	public void KeysSelectPressAndCancelAndSwipesStopAtLockedLevels()
 	{
-		ToBrowser();
+		// The splash page has no buttons: arrows there select nothing.
+		StartMenu();
+		Key(KeyCode.RightArrow, 0);
+		Key(KeyCode.RightArrow, 0);
+		Assert.False(Logged("Exception"));
+		Host.Tap(240, 160);
+		Host.Step(PageChange);
 		Key(KeyCode.RightArrow, 0);
 		Key(KeyCode.UpArrow, 0);
 		Key(KeyCode.JoystickButton0);
@@ -311,8 +317,9 @@ public class CloudSaveTests : MenuTest
 		Press("buttonSave", 1);
 		Assert.Contains("level1-1\t1\t0\t0\t1\t1200\t125\t30\t12\t0\t0\t\n", PlayGameServices.stateDataForKey(0));
 
-		// Another device: more score and a blue mask, but a slower time and fewer coins.
-		PlayGameServices.setStateData("level1-1\t2\t1\t0\t0\t1500\t130\t10\t12\t0\t0\t\n", 0);
+		// Another device: more score and a blue mask, but a slower time and fewer coins, after a
+		// level that this table lacks.
+		PlayGameServices.setStateData("level9-9\t1\t0\t0\t0\t0\t0\t0\t0\t0\t0\t\nlevel1-1\t2\t1\t0\t0\t1500\t130\t10\t12\t0\t0\t\n", 0);
 		PlayGameServices.updateCloudDataForKey(0, false);
 		Press("buttonLoad", 1);
 		Assert.Equal(1500, PlayerPrefs.GetInt("score|level1-1"));

@@ -223,13 +223,17 @@ public class StoryTests : MenuTest
 		Renderer sign = Shape("ControlsSign");
 		GameObject slideshow = GameObject.Find("SlideshowSpell");
 		System.Func<string[]> names = () => new[] { sign.material.mainTexture.name,
-			GameObject.Find("LoadingScreen").GetComponent<LoadingScreen>()._texture.name,
 			GameObject.Find("GameOver").GetComponent<GameOver>()._gameOver.name,
 			slideshow.GetComponent<SlideshowContainer>()._textures[1].name, slideshow.GetComponent<Slideshow>()._textureDone.name };
 		Assert.All(names(), n => Assert.EndsWith("_fr", n));
+		Assert.Equal("loadingNinja_fr", GameObject.Find("LoadingScreen").GetComponent<LoadingScreen>()._texture.name);
+		// The loading screen is gone after its fade; the others still change language.
+		GameObject.Find("LoadingScreen").SendMessage("FadeOutAndDestroy");
+		Host.Wait(3f);
+		Assert.Null(GameObject.Find("LoadingScreen"));
 		LocalizationManager.Instance().ChangeLanguage("english");
 		LocalizedAssetsObserver.Instance().ReloadAllAssets();
-		Assert.Equal(new[] { "controlsTouch", "loadingNinja", "gameOver", "SlideshowSpell1", "buttonDone" }, names());
+		Assert.Equal(new[] { "controlsTouch", "gameOver", "SlideshowSpell1", "buttonDone" }, names());
 
 		PlayStationInput.PSPhoneSlided = true;
 		Host.Step();
@@ -243,7 +247,7 @@ public class StoryTests : MenuTest
 	// ---------------------------------------------------------------- rules and branches
 
 	[Fact]
-	public void ADetectorIgnoresOthersAndTheFirstEntryAfterTheTimeScaleChanged()
+	public void ADetectorIgnoresOthersButNotAnEntryFramesAfterTheTimeScaleChanged()
 	{
 		Play("level1-1");
 		Hub();
@@ -255,7 +259,7 @@ public class StoryTests : MenuTest
 		Assert.True(CameraX < 6f);
 		Object.Destroy(box);
 		Time.timeScale = 0.5f;
-		Assert.False(LooksAtTheArcher());
+		Host.Step();
 		Assert.True(LooksAtTheArcher());
 	}
 

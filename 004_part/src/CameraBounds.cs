@@ -44,9 +44,15 @@ public class CameraBounds : MonoBehaviour
         oldTimeScale = Time.timeScale;
     }
 
+    // Kept each frame, so only the trigger events of the frame the time scale changes are dropped.
+    void Update()
+    {
+        oldTimeScale = Time.timeScale;
+    }
+
     /// <summary>
-    /// If the time scale changed since the last trigger event, the event is dropped and only the
-    /// stored scale is updated.
+    /// If the time scale changed since the last frame, the event is dropped and only the stored
+    /// scale is updated.
     /// </summary>
     void OnTriggerEnter(Collider other)
     {

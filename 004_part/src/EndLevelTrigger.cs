@@ -30,6 +30,12 @@ public class EndLevelTrigger : MonoBehaviour
     {
         oldTimeScale = Time.timeScale;
     }
+
+    // Kept each frame, so only the trigger events of the frame the time scale changes are dropped.
+    void Update()
+    {
+        oldTimeScale = Time.timeScale;
+    }
 	
 	void FixedUpdate()
 	{

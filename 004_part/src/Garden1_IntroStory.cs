@@ -95,7 +95,7 @@ public class Garden1_IntroStory : MonoBehaviour {
 		_camera.SendMessage("SetTarget", _geisha);
 		
 		// Fade to black:
-		Color c = new Color(0, 0, 0, 1);
+		Color c = new Color(0, 0, 0, 0);
 		// The fade quad follows the camera's x and y at z = 3 and is scaled to 50 so it fills the
 		// view.
 		_tq.transform.position = new Vector3(_camera.transform.position.x, _camera.transform.position.y, 3);

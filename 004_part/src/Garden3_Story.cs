@@ -103,7 +103,7 @@ public class Garden3_Story : MonoBehaviour {
 		yield return new WaitForSeconds(0.5f);
 		
 		// Fade to black:
-		Color c = new Color(0, 0, 0, 1);
+		Color c = new Color(0, 0, 0, 0);
 		_tq.transform.position = new Vector3(_camera.transform.position.x, _camera.transform.position.y, 3);
 		_tq.transform.localScale = new Vector3(50, 50, 50);
 		for (int i=0; i<30; ++i) {

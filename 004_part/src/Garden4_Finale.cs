@@ -74,9 +74,9 @@ public class Garden4_Finale : MonoBehaviour {
         _ninja = GameObject.FindWithTag("Player");
         _ninja.SendMessage("Enable", false);
         _camera.SendMessage("SetTarget", _statue);
-        // c starts fully opaque, so the first fade-in loop below does not change it. Later loops
-        // step alpha toward 0 or 1 from whatever value the previous loop left.
-        Color c = new Color(0f,0f,0f, 1f);
+        // c starts clear; each loop below steps alpha toward 0 or 1 from whatever value the
+        // previous loop left.
+        Color c = new Color(0f,0f,0f, 0f);
         // place wall
         _tq.transform.position = new Vector3(_camera.transform.position.x, _camera.transform.position.y, 3.0f);
         _tq.transform.localScale = new Vector3(50f,50f,50f);

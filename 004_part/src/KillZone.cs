@@ -12,6 +12,12 @@ public class KillZone : MonoBehaviour
         oldTimeScale = Time.timeScale;
     }
 
+    // Kept each frame, so only the trigger events of the frame the time scale changes are dropped.
+    void Update()
+    {
+        oldTimeScale = Time.timeScale;
+    }
+
     void OnTriggerEnter(Collider other)
     {
         // Ignore this trigger if the level has just loaded

@@ -292,10 +292,10 @@ public class LevelBrowserMenuPage : MenuPage {
 		if(time==0)
 			return "-";
 		
-		string hr = time>3600?((int)(time/3600)).ToString()+":":string.Empty;
-		string min = (time%3600)>60?((int)(time/60)).ToString()+":":string.Empty;
-		string sec = (time%60)!=0?((int)(time%60)).ToString():string.Empty;
-		if(hr.Length>0&&min.Length<2)
+		string hr = time>=3600?((int)(time/3600)).ToString()+":":string.Empty;
+		string min = time>=60?((int)(time%3600/60)).ToString()+":":string.Empty;
+		string sec = (time%60)!=0?((int)(time%60)).ToString():"0";
+		if(hr.Length>0&&min.Length<3)
 			min = "0"+min;
 		if(sec.Length<2)
 			sec = "0"+sec;

@@ -680,10 +680,11 @@ public class LevelManager : MonoBehaviour
 				                   "scarecrowJuggle|"+levelName, int.Parse(fields[10])) || 
 				                 overwriteCloudData;
 
-			// A level name from the cloud that is absent from the table gives null here, and
-			// LoadLevelStatus would then throw. A LITE table has only a few levels, for example.
+			// A level name from the cloud that is absent from the table gives null here; its
+			// values are kept but there is no level to refresh. A LITE table has only a few
+			// levels, for example.
 			Level level = GetLevel(levelName);
-			LoadLevelStatus(level);
+			if (level != null) LoadLevelStatus(level);
 		}
 		
 		// Re-upload only when some local value beat the cloud one. Values where the cloud was

@@ -34,13 +34,14 @@ public class LocalizedAssetsObserver : MonoBehaviour
    
 
     /// <summary>
-    /// Call this after a language change so that every registered asset reloads its textures.
+    /// Call this after a language change so that every registered asset reloads its textures;
+    /// destroyed ones are passed over.
     /// </summary>
     public void ReloadAllAssets()
     {
         foreach (LocalizedAsset locObject in _observers)
         {
-            locObject.LoadAssets();
+            if (locObject != null) locObject.LoadAssets();
         }
     }
 

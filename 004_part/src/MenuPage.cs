@@ -250,12 +250,13 @@ public class MenuPage
 	
 	/// <summary>
 	/// Moves selection to the nearest enabled button in the given direction; stays put if none
-	/// qualifies. The first press only selects button 0.
+	/// qualifies. The first press, or one on a page without the selected button, only selects
+	/// button 0.
 	/// </summary>
 	public void SelectButtonInDirection(int horz, int vert)
 	{
 		usingKeyInput = true;
-		if (selected == -1)
+		if (selected == -1 || selected >= buttons.Count)
 		{
 			selected = 0;
 			return;

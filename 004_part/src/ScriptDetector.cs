@@ -21,13 +21,18 @@ public class ScriptDetector : MonoBehaviour
 	private bool triggered = false;
 	
 	/// <summary>
-	/// Remembers the last seen time scale so a change can be detected on the next trigger.
+	/// Remembers the time scale of the last frame so a change can be detected on a trigger.
 	/// </summary>
 	private float oldTimeScale = 0.0f;
 	
 	private void Awake()
 	{
 		oldTimeScale = Time.timeScale;		
+	}
+	
+	private void Update()
+	{
+		oldTimeScale = Time.timeScale;
 	}
 	
 	void OnTriggerEnter(Collider other)

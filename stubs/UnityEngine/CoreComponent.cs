@@ -18,7 +18,16 @@ namespace UnityEngine
 		internal override void SetName(string value) { if (_gameObject != null) _gameObject.name = value; }
 
 		public Transform transform { get { return _gameObject._transform; } }
-		public GameObject gameObject { get { return _gameObject; } }
+		/// <summary>As in Unity, a destroyed component no longer reaches its object.</summary>
+		public GameObject gameObject
+		{
+			get
+			{
+				if (IsDestroyed)
+					throw new System.NullReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+				return _gameObject;
+			}
+		}
 		public Renderer renderer { get { return _gameObject.renderer; } }
 		public Rigidbody rigidbody { get { return _gameObject.rigidbody; } }
 		public Collider collider { get { return _gameObject.collider; } }
