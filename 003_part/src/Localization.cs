@@ -48,6 +48,9 @@ public class Localization
 		string normid = id.ToLower ();
 		string lang = LocalizationManager.Instance().GetCurrentLanguage();
 		LoadTranslations();
+		// A file the parser refused leaves no table: the id stands for its text.
+		if(_translationData == null)
+			return id;
 
 		// Header names must equal the language strings exactly, such as "english". The header is
 		// only trimmed, and Equals is case-sensitive.
