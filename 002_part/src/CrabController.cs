@@ -187,12 +187,13 @@ public class CrabController : StateMachineAndMesh {
 			break;
 		case UPDATE:
 			VerifyState();
-			// A claw strike or a hit that VerifyState started ends this update.
+			// A claw strike or a hit that VerifyState started (it answers every pending hit) ends
+			// this update.
 			if (!IsState(StateWalk)) break;
 			if (UnityEngine.Time.frameCount - FrameReceiveHit < MinimalFrameCount) 
 				ChangeState(StateReceive);
 			// A bump from the player is answered with an attack ahead of any random choice.
-			else if (UnityEngine.Time.frameCount - FrameBumped < MinimalFrameCount) 
+			if (UnityEngine.Time.frameCount - FrameBumped < MinimalFrameCount) 
 				ChangeState(StateAttack);
 			else if (RandomAction(actAttack))
 				ChangeState(StateAttack);
@@ -221,7 +222,7 @@ public class CrabController : StateMachineAndMesh {
 			if (!IsState(StateIdle)) break;
 			if (UnityEngine.Time.frameCount - FrameReceiveHit < MinimalFrameCount) 
 				ChangeState(StateReceive);
-			else if (UnityEngine.Time.frameCount - FrameBumped < MinimalFrameCount) 
+			if (UnityEngine.Time.frameCount - FrameBumped < MinimalFrameCount) 
 				ChangeState(StateAttack);
 			else if (dist < 15 && RandomAction(actAttack))
 				ChangeState(StateAttack);
