@@ -29,7 +29,6 @@ public class MultiTouch :  MonoBehaviour
 		{
 			var touch = Input.GetTouch(i);
 			var ray = Camera.main.ScreenPointToRay(touch.position);
-			var ray_center = Camera.main.ScreenPointToRay(new Vector3(240,160,0));
 			
 			if(touch.phase == TouchPhase.Began)
 			{

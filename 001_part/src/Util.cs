@@ -15,8 +15,6 @@ public class Util :  MonoBehaviour
 		Vector3 velocity = rigidbody.velocity;
 		// Each axis is clamped to -20..20 on its own; z is left unchanged.
 		velocity.x = Mathf.Clamp(velocity.x,-20,20);
-		rigidbody.velocity = velocity;
-		velocity = rigidbody.velocity;
 		velocity.y = Mathf.Clamp(velocity.y,-20,20);
 		rigidbody.velocity = velocity;
 	}
@@ -25,12 +23,12 @@ public class Util :  MonoBehaviour
 	{
 		// Unsigned angle in degrees, made negative when p1 lies counter-clockwise of p2 about +Z,
 		// e.g. p1 = up, p2 = right gives -90.
-		return Mathf.Acos(Vector3.Dot(p2.normalized,p1.normalized))*180/Mathf.PI*(( Vector3.Dot(Vector3.Cross(p2.normalized,p1.normalized),Vector3.forward) >= 0)?-1:1);
+		return Mathf.Acos(Vector3.Dot(p2.normalized,p1.normalized))*Mathf.Rad2Deg*(( Vector3.Dot(Vector3.Cross(p2.normalized,p1.normalized),Vector3.forward) >= 0)?-1:1);
 	}
 
 	public static void  IgnoreAllColliders (GameObject obj, GameObject objB)
 	{
-		if ((bool)objB.collider)
+		if (objB.collider)
 		{
 			var status = obj.gameObject.activeSelf;
 			var status_b = objB.gameObject.activeSelf;
@@ -60,9 +58,9 @@ public class Util :  MonoBehaviour
 	{
 		var arr = GameObject.FindGameObjectsWithTag(tag_name);
 		
-		foreach(var ua in arr)
+		foreach(var tagged in arr)
 		{
-			IgnoreAllColliders(obj,ua);
+			IgnoreAllColliders(obj,tagged);
 		}
 	}
 
