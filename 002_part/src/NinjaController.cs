@@ -395,10 +395,10 @@ public class NinjaController : StateMachineAndSprite
 
 				// if there is diffence of height, approximate to target
 				if (targetStriking.transform.position.y - transform.position.y > 1) {
-					var velocityH2 = Mathf.Sqrt(1 + Mathf.Abs((targetStrikingPosition.y - transform.position.y) * 3 * Physics.gravity.y)) * (targetPosition.y <= transform.position.y ? -1 : 1);
-					var velocity2 = rigidbody.velocity;
-					velocity2.y = velocityH2;
-					rigidbody.velocity = velocity2;
+					var velocityH = Mathf.Sqrt(1 + Mathf.Abs((targetStrikingPosition.y - transform.position.y) * 3 * Physics.gravity.y)) * (targetPosition.y <= transform.position.y ? -1 : 1);
+					var velocity = rigidbody.velocity;
+					velocity.y = velocityH;
+					rigidbody.velocity = velocity;
 				}
 
 				// look to actual position
@@ -488,14 +488,14 @@ public class NinjaController : StateMachineAndSprite
 		   		isThrowing = true;
 
 	   			// init position of shuriken
-	   			var posi = targetThrow;
+	   			var throwTarget = targetThrow;
 
 	   			// compute trajectory
-	   			var direction = (posi - transform.position).normalized;
+	   			var direction = (throwTarget - transform.position).normalized;
 	   			direction.z = 0;
 	   		
 	   			// Targets within 2 units are too close to throw at; the state exits straight away.
-	   			if ((posi - transform.position).magnitude > 2) {
+	   			if ((throwTarget - transform.position).magnitude > 2) {
 		   			// instantiate shuriken
 					Transform instancedTransform = (Transform) Instantiate(Shuriken, transform.position + 0.3f * direction, Quaternion.identity);	
 					Destroy(instancedTransform.gameObject, 8);
@@ -507,10 +507,10 @@ public class NinjaController : StateMachineAndSprite
 					instancedTransform.transform.position = instancedPosition;
 					
 					// init shuriken trajectory and velocity
-					instancedTransform.rigidbody.velocity = (posi - transform.position).magnitude * 4 * direction;
+					instancedTransform.rigidbody.velocity = (throwTarget - transform.position).magnitude * 4 * direction;
 					Util.clampVelocity(instancedTransform.rigidbody, 25);
 		   			// Spins clockwise when thrown right and counter-clockwise when thrown left.
-		   			instancedTransform.rigidbody.AddTorque(0, 0, (posi - transform.position).x <= 0 ? 20 : -20);
+		   			instancedTransform.rigidbody.AddTorque(0, 0, (throwTarget - transform.position).x <= 0 ? 20 : -20);
 
 					// ignore colliders between shuriken and ninja
 					Physics.IgnoreCollision(instancedTransform.collider, transform.collider);
@@ -652,10 +652,10 @@ public class NinjaController : StateMachineAndSprite
 						var vyv = rigidbody.velocity;
 						vyv.y = vy;
 						rigidbody.velocity = vyv;
-						var vx2 = rigidbody.velocity.x + Mathf.Sign(transform.position.x - wallContactPoint.x) * 2 * multiplyBounce;
-						var vx2v = rigidbody.velocity;
-						vx2v.x = vx2;
-						rigidbody.velocity = vx2v;
+						var vx = rigidbody.velocity.x + Mathf.Sign(transform.position.x - wallContactPoint.x) * 2 * multiplyBounce;
+						var vxv = rigidbody.velocity;
+						vxv.x = vx;
+						rigidbody.velocity = vxv;
 
 			   			cameraController._cameraDampingY = 0.1f;
 			   			cameraController._cameraDampingX = 0.025f;
@@ -700,10 +700,10 @@ public class NinjaController : StateMachineAndSprite
 				// Below the take-off height, vertical speed is capped at ±15. Camera damping rises
 				// by 0.1 per unit dropped, up to 1.
 				if (transform.position.y < JumpStartPosition.y) {
-					var velocity = Mathf.Clamp(rigidbody.velocity.y, -15f, 15f);
-					var Rvelocity = rigidbody.velocity;
-					Rvelocity.y = velocity;
-					rigidbody.velocity = Rvelocity;
+					var vy = Mathf.Clamp(rigidbody.velocity.y, -15f, 15f);
+					var newVelocity = rigidbody.velocity;
+					newVelocity.y = vy;
+					rigidbody.velocity = newVelocity;
 					cameraController._cameraDampingY = Mathf.Min(1, (JumpStartPosition.y - transform.position.y) * 0.1f);
 				}
    			}
@@ -755,10 +755,10 @@ public class NinjaController : StateMachineAndSprite
    			//////////
    			// Update.
    			case UPDATE: {
-   				var velocity = Mathf.Clamp(rigidbody.velocity.y, -15f, 15f);
-   				var Rvelocity = rigidbody.velocity;
-   				Rvelocity.y = velocity;
-   				rigidbody.velocity = Rvelocity;
+   				var vy = Mathf.Clamp(rigidbody.velocity.y, -15f, 15f);
+   				var newVelocity = rigidbody.velocity;
+   				newVelocity.y = vy;
+   				rigidbody.velocity = newVelocity;
    				
 				cameraController._cameraDampingY = Mathf.Min(1, (JumpStartPosition.y - transform.position.y) * 0.1f);
 
@@ -829,19 +829,19 @@ public class NinjaController : StateMachineAndSprite
 							SoundManager.Instance().PlaySound(transform.position, SFX_Land[Random.Range(0, SFX_Land.Length)], 1);
 				
 				
-							var velocity = rigidbody.velocity.y * 0.3f;
-							var Rvelocity = rigidbody.velocity;
-							Rvelocity.y = velocity;
-							rigidbody.velocity = Rvelocity;
+							var vy = rigidbody.velocity.y * 0.3f;
+							var newVelocity = rigidbody.velocity;
+							newVelocity.y = vy;
+							rigidbody.velocity = newVelocity;
 					   					
 			   			} else { if (rigidbody.velocity.y > 3) { 
 		   		 			AnimationLandBounce();
 							SoundManager.Instance().PlaySound(transform.position, SFX_Land[Random.Range(0, SFX_Land.Length)], 1);
 		   		 			
-							var velocity = rigidbody.velocity.y * 0.3f;
-							var Rvelocity = rigidbody.velocity;
-							Rvelocity.y = velocity;
-							rigidbody.velocity = Rvelocity;
+							var vy = rigidbody.velocity.y * 0.3f;
+							var newVelocity = rigidbody.velocity;
+							newVelocity.y = vy;
+							rigidbody.velocity = newVelocity;
 	   					} else ChangeState(StateIdle); }
 					}
 				}
@@ -877,10 +877,10 @@ public class NinjaController : StateMachineAndSprite
 						SoundManager.Instance().MusicLevel(0.3f, 0.1f);
 						// Vertical motion is damped by 20% per frame while settling; idle follows
 						// after 0.2 s.
-						var velocity = rigidbody.velocity.y * 0.8f;
-						var Rvelocity = rigidbody.velocity;
-						Rvelocity.y = velocity;
-						rigidbody.velocity = Rvelocity;
+						var vy = rigidbody.velocity.y * 0.8f;
+						var newVelocity = rigidbody.velocity;
+						newVelocity.y = vy;
+						rigidbody.velocity = newVelocity;
 						if (stateTime > 0.2f) {
 							ChangeState( StateIdle );
 						}
@@ -954,10 +954,10 @@ public class NinjaController : StateMachineAndSprite
 							// flicker at the boundary.
 							if (Mathf.Abs(rigidbody.velocity.x) > 5)  { 
 							
-								var vxx = Mathf.Clamp(rigidbody.velocity.x, -10* multiply, 10 * multiply);
-								var Rvxx = rigidbody.velocity;
-								Rvxx.x = vxx;
-								rigidbody.velocity = Rvxx;
+								var clampedVx = Mathf.Clamp(rigidbody.velocity.x, -10* multiply, 10 * multiply);
+								var clampedVelocity = rigidbody.velocity;
+								clampedVelocity.x = clampedVx;
+								rigidbody.velocity = clampedVelocity;
 								// Animation rate follows speed so the feet match the ground. For
 								// example, a run at 10 plays at 1.2 and a walk at 3 at 1.08.
 								sprite.SetAnimSpeed(0.12f *  Mathf.Abs(rigidbody.velocity.x));
@@ -1016,7 +1016,7 @@ public class NinjaController : StateMachineAndSprite
    			case UPDATE: {
 		   		SoundManager.Instance().MusicLevel(1.0f, 0.02f);
 
-				var velocity = Mathf.Abs(rigidbody.velocity.x);
+				var speedX = Mathf.Abs(rigidbody.velocity.x);
    		 		if (isThrowing) { 
    					ChangeState( StateThrow );
 		   		} else if (isStriking) {
@@ -1048,8 +1048,8 @@ public class NinjaController : StateMachineAndSprite
 		   					
 	   		 				// Sliding frames show while horizontal speed is still high after
 	   		 				// stopping: big slide above 3, small slide above 2.5.
-	   		 				if (velocity > 3) { SetBigSlideFrames(); }
-		   					else { if (velocity > 2.5f) { SetSmallSlideFrames(); }
+	   		 				if (speedX > 3) { SetBigSlideFrames(); }
+		   					else { if (speedX > 2.5f) { SetSmallSlideFrames(); }
 		   					else SetIdleFrames(); } 
 				   		}
 				   	}
@@ -1173,10 +1173,10 @@ public class NinjaController : StateMachineAndSprite
 				// reduce gravity for reduce die y falling
 				if (stateTime > 1) { collider.isTrigger = true; }
 				
-				var velocity = Mathf.Clamp(rigidbody.velocity.y, -8f, 8f);
-					var Rvelocity = rigidbody.velocity;
-				Rvelocity.y = velocity;
-				rigidbody.velocity = Rvelocity;
+				var vy = Mathf.Clamp(rigidbody.velocity.y, -8f, 8f);
+					var newVelocity = rigidbody.velocity;
+				newVelocity.y = vy;
+				rigidbody.velocity = newVelocity;
 							
 				// Respawn happens 2 s after death, and only while lives remain. At 0 lives the
 				// ninja stays in this state.
@@ -1585,7 +1585,7 @@ public class NinjaController : StateMachineAndSprite
 
 	public override void ShowHit( Collision collision ) {
 		ContactPoint contact = collision.contacts[0];
-		Quaternion rotation = Quaternion.FromToRotation(new Vector3(1, 0, 0), contact.normal);        
+		Quaternion rotation = Quaternion.FromToRotation(Vector3.right, contact.normal);        
 		Vector3 position = contact.point + new Vector3(0, 0, -2);
 		Instantiate(FX_HitEnemy, position, rotation);
 		
@@ -1694,16 +1694,16 @@ public class NinjaController : StateMachineAndSprite
 	}
 
 	public static GameObject GetCollisionMasterObject( Collision collision ) {
-		var currTransform = collision.gameObject;
+		var currObject = collision.gameObject;
 		// Climbs from the touched collider up through its parents to the first object tagged
 		// "Enemy". If none is found, the collided object itself is used, so hits on child
 		// colliders reach the enemy root.
-		while (currTransform.tag != "Enemy" && currTransform.transform.parent) {
-			currTransform = currTransform.transform.parent.gameObject;
+		while (currObject.tag != "Enemy" && currObject.transform.parent) {
+			currObject = currObject.transform.parent.gameObject;
 		}
-		currTransform = currTransform.tag == "Enemy" ? currTransform : collision.gameObject;
+		currObject = currObject.tag == "Enemy" ? currObject : collision.gameObject;
 
-		return currTransform;
+		return currObject;
 	}
 
 	/// <summary>
@@ -1789,7 +1789,7 @@ public class NinjaController : StateMachineAndSprite
 		isGoto = false;
 
 		noSupport += Time.deltaTime;
-		wallSupport = (float) Mathf.Clamp( wallSupport - Time.deltaTime, 0, 1);
+		wallSupport = Mathf.Clamp( wallSupport - Time.deltaTime, 0, 1);
 
 		Util.safeVelocity(rigidbody);
 
@@ -1800,7 +1800,7 @@ public class NinjaController : StateMachineAndSprite
 		// HUD position control...
 		var idle = IdleShowHud(); 
 		var	now = Time.time;
-		float iHud;
+		float backpackValue;
 
 		// Each HUD item slides 1.5 units out of view (energy 1) unless its value changed recently,
 		// 4 s for coins and score and 8 s for lives and energy, or the ninja is idle.
@@ -1835,16 +1835,16 @@ public class NinjaController : StateMachineAndSprite
 		}
 		
 		// backpack flips
-		iHud = (!sprite.GetFlipX() ? -1 : 1) * Mathf.Abs(Backpack.localPosition.x);
-		var v3b = Backpack.localPosition;
-		v3b.x = iHud;
-		Backpack.localPosition = v3b;
+		backpackValue = (!sprite.GetFlipX() ? -1 : 1) * Mathf.Abs(Backpack.localPosition.x);
+		var backpackPosition = Backpack.localPosition;
+		backpackPosition.x = backpackValue;
+		Backpack.localPosition = backpackPosition;
 
 		// The backpack tilts 2 degrees per unit of horizontal speed, eased 10% per frame.
-		iHud = Mathf.LerpAngle( Backpack.localEulerAngles.z, - 2 * rigidbody.velocity.x, 0.1f);
-		var v3bb = Backpack.localEulerAngles;
-		v3bb.z = iHud;
-		Backpack.localEulerAngles  = v3bb;
+		backpackValue = Mathf.LerpAngle( Backpack.localEulerAngles.z, - 2 * rigidbody.velocity.x, 0.1f);
+		var backpackAngles = Backpack.localEulerAngles;
+		backpackAngles.z = backpackValue;
+		Backpack.localEulerAngles  = backpackAngles;
 	}
 	
 	public override void FrameChanged( int f ) {		
@@ -1914,8 +1914,7 @@ public class NinjaController : StateMachineAndSprite
 
 		// bar resize
 		var v3x = HUD_Energy.transform.localScale;
-		var es = Energy;
-		v3x.x = es;
+		v3x.x = Energy;
 		HUD_Energy.transform.localScale = v3x;
 		
 		// suavisado color
@@ -1938,10 +1937,10 @@ public class NinjaController : StateMachineAndSprite
 		var item = (ItemEquip) obj.GetComponent("ItemEquip");
 		// Any equipped item sharing the new item's slot is dropped first, so each slot holds one
 		// item.
-		foreach (Transform backpack in Backpack) {
-			var item2 = (ItemEquip) backpack.GetComponent("ItemEquip");
-			if (item2 && item2.Slot == item.Slot) {
-				Unequip(backpack.gameObject);
+		foreach (Transform equipped in Backpack) {
+			var equippedItem = (ItemEquip) equipped.GetComponent("ItemEquip");
+			if (equippedItem && equippedItem.Slot == item.Slot) {
+				Unequip(equipped.gameObject);
 				continue;
 			}
 		}
@@ -2045,10 +2044,10 @@ public class NinjaController : StateMachineAndSprite
 	
 		// game over
 		if ( Lifes == 0 ) {
-			var player = null as GameObject;
+			var levelManager = null as GameObject;
 			
-			player = GameObject.Find("LevelManagerSingleton");
-			if (player) player.SendMessage("ShowGameOver");			
+			levelManager = GameObject.Find("LevelManagerSingleton");
+			if (levelManager) levelManager.SendMessage("ShowGameOver");			
 		}
 		
 		if (HUD_Lifes) { HUD_Lifes.text = Lifes.ToString() + " x"; }
