@@ -37,7 +37,7 @@ public class AreaMusic : MonoBehaviour
         {
             return;
         }
-        enemyCount = Extensions.get_length(GetComponentsInChildren(typeof(StateMachineAndMesh)));
+        enemyCount = GetComponentsInChildren(typeof(StateMachineAndMesh)).Length;
         if (other.gameObject.tag == "Player")
         {
             playerIn = true;
@@ -76,7 +76,7 @@ public class AreaMusic : MonoBehaviour
         // does not cut off abruptly.
         while (playerIn || audio.volume > 0.1f)
         {
-            enemyCount = Extensions.get_length(GetComponentsInChildren(typeof(StateMachineAndMesh)));
+            enemyCount = GetComponentsInChildren(typeof(StateMachineAndMesh)).Length;
             if (enemyCount <= 0)
             {
                 targetVolume = 0;

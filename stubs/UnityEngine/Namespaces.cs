@@ -1,6 +1,5 @@
-// Stand-in for namespaces the game's files import: UnityEngine.SocialPlatforms, Boo.Lang and
-// Boo.Lang.Runtime (nothing used from them), and UnityScript.Lang's Extensions.get_length.
-using System;
+// Stand-in for namespaces the game's files import: UnityEngine.SocialPlatforms, Boo.Lang,
+// Boo.Lang.Runtime and UnityScript.Lang (nothing used from them).
 
 namespace UnityEngine.SocialPlatforms
 {
@@ -19,11 +18,5 @@ namespace Boo.Lang.Runtime
 
 namespace UnityScript.Lang
 {
-	public static class Extensions
-	{
-		public static int get_length(Array array)
-		{
-			return array.Length;
-		}
-	}
+	internal static class NamespaceMarker { }
 }
