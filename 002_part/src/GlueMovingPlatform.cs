@@ -16,11 +16,11 @@ public class GlueMovingPlatform : MonoBehaviour
     virtual public void Update() { oldTimeScale = Time.timeScale; }
     virtual public void OnTriggerEnter(Collider other)
     {
-        float temp = oldTimeScale;
+        float previousTimeScale = oldTimeScale;
         oldTimeScale = Time.timeScale;
         // A trigger that fires just as the time scale changes is ignored, so pausing or unpausing
         // inside the trigger equips nothing.
-        if (Time.timeScale != temp) return;
+        if (Time.timeScale != previousTimeScale) return;
         if (other.gameObject.tag == "Player") //Ninja only
         {
             // Offset -2.5 on Z puts the effect in front of the pickup.

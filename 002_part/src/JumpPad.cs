@@ -25,9 +25,9 @@ public class JumpPad : MonoBehaviour
 	{
 	    // Ignores entries in the frame where Time.timeScale has changed since the last frame, such
 	    // as after a pause or resume.
-	    float ots = oldTimeScale;
+	    float previousTimeScale = oldTimeScale;
 	    oldTimeScale = Time.timeScale;
-	    if (Time.timeScale != ots) yield break;
+	    if (Time.timeScale != previousTimeScale) yield break;
 	
 	    if (other.gameObject.tag == "Player")
 	    {

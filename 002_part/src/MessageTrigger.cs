@@ -27,9 +27,9 @@ public class MessageTrigger : MonoBehaviour
 	public virtual void OnTriggerEnter (Collider other)
 	{
 	    // Skips the entry in the frame where Time.timeScale changed since the previous frame.
-	    float ots = oldTimeScale;
+	    float previousTimeScale = oldTimeScale;
 	    oldTimeScale = Time.timeScale;
-	    if (Time.timeScale != ots) return;
+	    if (Time.timeScale != previousTimeScale) return;
 	
 	    if (other.gameObject.tag == "Player")
 	        GameObject.FindWithTag("Player").SendMessage(this.Message, this.Value, SendMessageOptions.DontRequireReceiver);

@@ -25,11 +25,11 @@ public class SpawnPoint : MonoBehaviour
 	/// </summary>
 	public IEnumerator OnTriggerEnter (Collider other)
 	{
-		float ots = oldTimeScale;
+		float previousTimeScale = oldTimeScale;
 		oldTimeScale = Time.timeScale;
 		// Skips the touch when the time scale changed since the last frame, so pausing or
 		// resuming does not set the checkpoint.
-		if (Time.timeScale != ots)
+		if (Time.timeScale != previousTimeScale)
 			yield break;
 		if (Time.time - timeSet > 4) {
 			if (other.gameObject.tag == "Player") {

@@ -29,9 +29,9 @@ public class Teleporter : MonoBehaviour
 	{
 		// A change in Time.timeScale since the last frame makes this call return early, so only
 		// the events of the frame of a change are dropped.
-		float num = oldTimeScale;
+		float previousTimeScale = oldTimeScale;
 		oldTimeScale = Time.timeScale;
-		if ( Time.timeScale != num )
+		if ( Time.timeScale != previousTimeScale )
 			return;
 
 		if (other.gameObject.tag == "Player") 
@@ -43,9 +43,9 @@ public class Teleporter : MonoBehaviour
 
 	public virtual void OnTriggerExit( Collider other ) 
 	{
-		float num = oldTimeScale;
+		float previousTimeScale = oldTimeScale;
 		oldTimeScale = Time.timeScale;
-		if ( Time.timeScale != num )
+		if ( Time.timeScale != previousTimeScale )
 			return;
 		
 		if (other.gameObject.tag == "Player") 
