@@ -62,9 +62,9 @@ public IEnumerator OnCollisionEnter(Collision collision)
 		}
 		Destroy(rigidbody);
 		Destroy(collider);
-		((Transform) transform.Find("SpriteArrow")).gameObject.SetActive(false);
-		Transform ArrowPlanted = (Transform) transform.Find("SpriteArrowPlanted");
-		((Renderer) ArrowPlanted.renderer).gameObject.SetActive(true);	
+		transform.Find("SpriteArrow").gameObject.SetActive(false);
+		Transform ArrowPlanted = transform.Find("SpriteArrowPlanted");
+		ArrowPlanted.renderer.gameObject.SetActive(true);	
 		
 		// Parenting to the player or a moving platform makes the planted arrow ride along with it.
 		if(collision.gameObject.tag == "Player" || collision.gameObject.GetComponent("MovingPlatform") != null)

@@ -24,7 +24,7 @@ public class ProjectileNinja : MonoBehaviour {
         if(NinjaController.IsEnemy(collision.gameObject)) {
 			ContactPoint contact = collision.contacts[0];
 			
-			Quaternion rot = Quaternion.FromToRotation(new Vector3(1,0,0), contact.normal);
+			Quaternion rot = Quaternion.FromToRotation(Vector3.right, contact.normal);
 			Vector3 pos = contact.point;
 			Instantiate(FX_HitEnemy, pos, rot);
 			
