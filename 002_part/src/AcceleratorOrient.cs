@@ -57,7 +57,7 @@ public class AcceleratorOrient : MonoBehaviour {
 	
 		accVec = Vector3.Slerp(accVec, new Vector3(accRaw.x, -accRaw.z, accRaw.y), acceleratorDamping);
 	
-		angleElevation = Mathf.Lerp(angleElevation, ClampAngle(Vector3.Angle(new Vector3(0.0f, 0.0f, 1.0f), accRaw) - 90, -90, 90), moveFast * angularDamping);
+		angleElevation = Mathf.Lerp(angleElevation, ClampAngle(Vector3.Angle(Vector3.forward, accRaw) - 90, -90, 90), moveFast * angularDamping);
 	
 		Quaternion lastRotation = transform.rotation;
 		// Near flat (elevation 60 or more) the rotation keeps its last value.
@@ -65,12 +65,12 @@ public class AcceleratorOrient : MonoBehaviour {
 			return;
 		// The first reading jumps straight to the measured angle; later ones ease in by
 		// angularDamping.
-		angleCompass = ClampAngle(Mathf.LerpAngle(angleCompass, Vector3.Angle(new Vector3(0.0f, 1.0f, 0.0f), new Vector3(accRaw.x, accRaw.y, 0)) * (accRaw.x >= 0 ? -1 : 1), lostAngle ? 1 : moveFast * angularDamping), 0, 360);
+		angleCompass = ClampAngle(Mathf.LerpAngle(angleCompass, Vector3.Angle(Vector3.up, new Vector3(accRaw.x, accRaw.y, 0)) * (accRaw.x >= 0 ? -1 : 1), lostAngle ? 1 : moveFast * angularDamping), 0, 360);
 		// Snaps to quarter turns, e.g. 130 becomes 90, giving a rotation of 0.
-		float compass3 = Mathf.Round(angleCompass / 90f) * 90f;
+		float snappedCompass = Mathf.Round(angleCompass / 90f) * 90f;
 		angleRoll = ClampAngle(90 - angleCompass, 0, 360);
 		lostAngle = false;
-		transform.rotation = Quaternion.Euler(0.0f, 0.0f, -compass3+90);
+		transform.rotation = Quaternion.Euler(0.0f, 0.0f, -snappedCompass+90);
 	}
 	
 	public virtual void EditorCamera() {

@@ -39,11 +39,11 @@ public class IntroScreenSynchro : MonoBehaviour
 			IEnumerator syncEnumerator = theAnimation.GetEnumerator();
 			while ( syncEnumerator.MoveNext() ) 
 			{
-				AnimationState state2 = (AnimationState)syncEnumerator.Current;
-				state2.speed = 0;
+				AnimationState syncState = (AnimationState)syncEnumerator.Current;
+				syncState.speed = 0;
 				// Each frame the animation is set from the music clock, with speed kept at 0 so it
 				// never runs ahead of the audio.
-				state2.time = theAudioSource.time + Time.deltaTime;
+				syncState.time = theAudioSource.time + Time.deltaTime;
 			}
 			yield return null;
 		}

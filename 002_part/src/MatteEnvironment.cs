@@ -23,10 +23,10 @@ public class MatteEnvironment : MonoBehaviour
 	    float matteLayerIncrease = Camera.main.orthographicSize / 5.0f;
 	
 	    // A ratio of 0.5 moves the backdrop half as far as the camera, which gives parallax.
-	    float _0; Vector3 __0 = transform.position; __0.x = _0 = (Camera.main.transform.position.x - offsetX) * offsetRatioX; transform.position = __0;
-	    float _; Vector3 __ = transform.position; __.y = _ = (Camera.main.transform.position.y - offsetY) * offsetRatioY; transform.position = __;
+	    Vector3 movedX = transform.position; movedX.x = (Camera.main.transform.position.x - offsetX) * offsetRatioX; transform.position = movedX;
+	    Vector3 movedY = transform.position; movedY.y = (Camera.main.transform.position.y - offsetY) * offsetRatioY; transform.position = movedY;
 	
-	    float _2; Vector3 __2 = transform.localScale; __2.x = _2 = matteLayerIncrease * initScale.x; transform.localScale = __2;
-	    float _3; Vector3 __3 = transform.localScale; __3.y = _3 = matteLayerIncrease * initScale.y; transform.localScale = __3;
+	    Vector3 scaledX = transform.localScale; scaledX.x = matteLayerIncrease * initScale.x; transform.localScale = scaledX;
+	    Vector3 scaledY = transform.localScale; scaledY.y = matteLayerIncrease * initScale.y; transform.localScale = scaledY;
 	}
 }

@@ -50,13 +50,13 @@ public class Propeller : MonoBehaviour
 	/// </summary>
 	public IEnumerator Propulse (Vector3 v)
 	{
-		var kv = Modifier;
-		kv.x *= v.x;
-		kv.y *= v.y;
+		var targetVelocity = Modifier;
+		targetVelocity.x *= v.x;
+		targetVelocity.y *= v.y;
 		ninja = GameObject.FindWithTag ("Player");
 		// Eases a tenth of the way per call toward the target, with a term against gravity added
 		// so the push can hold the player up.
-		ninja.rigidbody.velocity = Vector3.Lerp (ninja.rigidbody.velocity, kv - Physics.gravity * Time.deltaTime * 10, 0.1f);
+		ninja.rigidbody.velocity = Vector3.Lerp (ninja.rigidbody.velocity, targetVelocity - Physics.gravity * Time.deltaTime * 10, 0.1f);
 		FuelTime -= Time.deltaTime;
 		// Only the call that burns the last fuel starts the burnout.
 		if(FuelTime<0 && FuelTime+Time.deltaTime>=0){

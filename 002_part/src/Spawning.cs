@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Spawning : MonoBehaviour
 {
-	private Vector3 SpawnPoint;
+	private Vector3 spawnPosition;
 
 	public new void Start ()
 	{
@@ -11,7 +11,7 @@ public class Spawning : MonoBehaviour
 
 	public void SetSpawnPoint (Vector3 p)
 	{
-		SpawnPoint = p;
+		spawnPosition = p;
 	}
 
 	public new void Update ()
@@ -25,6 +25,6 @@ public class Spawning : MonoBehaviour
 	{
 		// Velocity is cleared so the fall does not carry on after the respawn.
 		rigidbody.velocity = Vector3.zero;
-		transform.position = SpawnPoint;
+		transform.position = spawnPosition;
 	}
 }

@@ -83,31 +83,31 @@ public class ZParticles : MonoBehaviour
 		particlesAlive = 0;
 		for(int i = 0; i < particleCount; i++) {
 			ZParticle particle = particles[i];
-			float lifetime = (Time.time - particle.startTime) / particle.life;
+			float lifeFraction = (Time.time - particle.startTime) / particle.life;
 			// A particle counts as alive only while under its life, still existing and active;
 			// anything else is hidden, so a destroyed or deactivated object ends its slot early.
-			if(lifetime < 1 && particle.obj && particle.obj.activeInHierarchy) {
+			if(lifeFraction < 1 && particle.obj && particle.obj.activeInHierarchy) {
 				particlesAlive++;
 				particle.velocity += particle.acceleration * Time.deltaTime;
 				particle.obj.transform.position += particle.velocity * Time.deltaTime;
 			
 				particle.obj.transform.eulerAngles = new Vector3(0, 0, particle.obj.transform.eulerAngles.z + particle.torque * Time.deltaTime);
 				
-				// Stage index from life fraction: with 4 scales and lifetime 0.6, 0.6*4 = 2.4
+				// Stage index from life fraction: with 4 scales and lifeFraction 0.6, 0.6*4 = 2.4
 				// gives index 2 and blends 40% toward index 3. The last stage clamps its "next" to
 				// itself, so it holds rather than wrapping.
-				int scaleIndex = Mathf.FloorToInt(lifetime * particle.scales.Length);
+				int scaleIndex = Mathf.FloorToInt(lifeFraction * particle.scales.Length);
 				particle.obj.transform.localScale = Vector3.Lerp(particle.scales[scaleIndex],
 				                                                 particle.scales[scaleIndex + 1 >= particle.scales.Length ? particle.scales.Length - 1 : scaleIndex + 1],
-				                                                 (lifetime * particle.scales.Length) - scaleIndex);
+				                                                 (lifeFraction * particle.scales.Length) - scaleIndex);
 				// Only X and Y follow the blended scale; Z is pinned to 1.
 				particle.obj.transform.localScale = new Vector3(particle.obj.transform.localScale.x,
 				                                                particle.obj.transform.localScale.y, 1);
 				
-				int colorIndex = Mathf.FloorToInt(lifetime * particle.colors.Length);
+				int colorIndex = Mathf.FloorToInt(lifeFraction * particle.colors.Length);
 				Color color = Color.Lerp(particle.colors[colorIndex],
 				                                particle.colors[colorIndex + 1 >= particle.colors.Length ? particle.colors.Length - 1 : colorIndex + 1],
-				                                (lifetime * particle.colors.Length) - colorIndex);
+				                                (lifeFraction * particle.colors.Length) - colorIndex);
 				// A new color array is built each step because the mesh takes vertex colors as a
 				// whole array.
 				Color[] colors = new Color[particle.mesh.vertexCount];
