@@ -57,9 +57,9 @@ public class CameraBounds : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
         // Ignore this bounds if the level has just loaded
-        float t = oldTimeScale;
+        float previousTimeScale = oldTimeScale;
         oldTimeScale = Time.timeScale;
-        if (Time.timeScale != t)
+        if (Time.timeScale != previousTimeScale)
         {
             return;
         }
@@ -73,9 +73,9 @@ public class CameraBounds : MonoBehaviour
     void OnTriggerExit(Collider other)
     {
         // Ignore this bounds if the level has just loaded
-        float t = oldTimeScale;
+        float previousTimeScale = oldTimeScale;
         oldTimeScale = Time.timeScale;
-        if (Time.timeScale != t)
+        if (Time.timeScale != previousTimeScale)
         {
             return;
         }

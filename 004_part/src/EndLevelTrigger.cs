@@ -57,9 +57,9 @@ public class EndLevelTrigger : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
         // Ignore this trigger if the level has just loaded
-        float t = oldTimeScale;
+        float previousTimeScale = oldTimeScale;
         oldTimeScale = Time.timeScale;
-        if (Time.timeScale != t)
+        if (Time.timeScale != previousTimeScale)
         {
             return;
         }

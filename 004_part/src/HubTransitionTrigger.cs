@@ -24,9 +24,9 @@ public class HubTransitionTrigger : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
         // Ignore this trigger if the level has just loaded
-        float t = oldTimeScale;
+        float previousTimeScale = oldTimeScale;
         oldTimeScale = Time.timeScale;
-        if (Time.timeScale != t)
+        if (Time.timeScale != previousTimeScale)
         {
             return;
         }

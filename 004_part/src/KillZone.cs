@@ -21,16 +21,16 @@ public class KillZone : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
         // Ignore this trigger if the level has just loaded
-        float t = oldTimeScale;
+        float previousTimeScale = oldTimeScale;
         oldTimeScale = Time.timeScale;
-        if (Time.timeScale != t)
+        if (Time.timeScale != previousTimeScale)
         {
             return;
         }
 
         if (other.gameObject.CompareTag("Enemy"))
         {
-            UnityEngine.Object.Destroy(other.gameObject);
+            Destroy(other.gameObject);
         }
     }
 }

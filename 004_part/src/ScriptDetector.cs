@@ -37,12 +37,12 @@ public class ScriptDetector : MonoBehaviour
 	
 	void OnTriggerEnter(Collider other)
 	{
-		float previousTime = oldTimeScale;
+		float previousTimeScale = oldTimeScale;
 		// Stored before the checks so the skipped frame still updates the remembered scale.
 		oldTimeScale = Time.timeScale;
 
 		// Ignore triggers on the frame the time scale changes
-		if(Time.timeScale != previousTime)
+		if(Time.timeScale != previousTimeScale)
 		{
 			return;
 		}
