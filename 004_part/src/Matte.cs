@@ -78,19 +78,17 @@ public class Matte : MonoBehaviour
         if (_camera != null && _camera.transform != null && Camera.main != null)
         {
             Vector3 camPos = _camera.transform.position;
-            float cameraBounds = Camera.main.orthographicSize;
+            float orthoSize = Camera.main.orthographicSize;
             float ratio = (float) Screen.width / (float) Screen.height;
-            // Despite the names, boundsx and boundsy are the camera centre's horizontal limits,
-            // and innerxmin/innerxmax are its vertical limits.
-            float boundsx = _boundsMin.x + cameraBounds * ratio;
-            float boundsy = _boundsMax.x - cameraBounds * ratio;
-            float innerxmin = _boundsMin.y + cameraBounds;
-            float innerxmax = _boundsMax.y - cameraBounds;
+            float cameraXMin = _boundsMin.x + orthoSize * ratio;
+            float cameraXMax = _boundsMax.x - orthoSize * ratio;
+            float cameraYMin = _boundsMin.y + orthoSize;
+            float cameraYMax = _boundsMax.y - orthoSize;
 
             // Fraction 0..1 of how far the camera has moved through its range; the layer moves
             // from _xmin to _xmax by the same fraction.
-            float xlerp = Mathf.Clamp((camPos.x - boundsx) / (boundsy - boundsx), 0,1);
-            float ylerp = Mathf.Clamp((camPos.y - innerxmin) / (innerxmax - innerxmin), 0,1);
+            float xlerp = Mathf.Clamp((camPos.x - cameraXMin) / (cameraXMax - cameraXMin), 0,1);
+            float ylerp = Mathf.Clamp((camPos.y - cameraYMin) / (cameraYMax - cameraYMin), 0,1);
 
             float position_x = _xmin + (_xmax - _xmin) * xlerp;
             float position_y = 0;
@@ -102,7 +100,7 @@ public class Matte : MonoBehaviour
             {
                 // The bottom layer follows the camera's lower edge, rising by up to one layer
                 // height as the camera moves down.
-                position_y = camPos.y - cameraBounds - 0.5f * _sizey + (1 - ylerp) * _sizey;
+                position_y = camPos.y - orthoSize - 0.5f * _sizey + (1 - ylerp) * _sizey;
             }
             
             this.transform.position = new Vector3(position_x, position_y, this.transform.position.z);
