@@ -27,9 +27,9 @@ public class LocalizedAssetsObserver : MonoBehaviour
     /// Duplicates are not checked and entries are never removed, so destroyed assets stay in the
     /// list.
     /// </summary>
-    public void AddLocalizedAsset(LocalizedAsset a)
+    public void AddLocalizedAsset(LocalizedAsset asset)
     {
-        _observers.Add(a);
+        _observers.Add(asset);
     }
    
 

@@ -8,11 +8,11 @@ public class LocalizedGameOver : LocalizedAsset
 		/// </summary>
 		public override void LoadAssets ()
 		{	
-		GameOver pm = (GameOver) gameObject.GetComponent ("GameOver");
+		GameOver gameOver = (GameOver) gameObject.GetComponent ("GameOver");
 		
-		if (pm != null) {
-			if(pm._gameOver != null)
-				pm._gameOver = TranslateAsset(pm._gameOver);
+		if (gameOver != null) {
+			if(gameOver._gameOver != null)
+				gameOver._gameOver = TranslateAsset(gameOver._gameOver);
 			}
 		}
 		#endregion

@@ -8,11 +8,11 @@ public class LocalizedLoadingScreen : LocalizedAsset
 	/// </summary>
 	public override void LoadAssets ()
 	{	
-		LoadingScreen pm = (LoadingScreen) gameObject.GetComponent ("LoadingScreen");
+		LoadingScreen loadingScreen = (LoadingScreen) gameObject.GetComponent ("LoadingScreen");
 		
-		if (pm != null) {
-			if(pm._texture != null)
-				pm._texture = TranslateAsset(pm._texture);
+		if (loadingScreen != null) {
+			if(loadingScreen._texture != null)
+				loadingScreen._texture = TranslateAsset(loadingScreen._texture);
 		}
 	}
 	#endregion

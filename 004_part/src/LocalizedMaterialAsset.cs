@@ -11,10 +11,10 @@ public class LocalizedMaterialAsset : LocalizedAsset
 	/// </summary>
 	public override void LoadAssets ()
 	{	
-		MeshRenderer pm = (MeshRenderer)gameObject.GetComponent("MeshRenderer");
-		if (pm != null) {
-			if (pm.material.mainTexture != null)
-				pm.material.mainTexture = TranslateAsset (pm.material.mainTexture); //ne fonctionne que pour 1 texture a cause du suffix
+		MeshRenderer meshRenderer = (MeshRenderer)gameObject.GetComponent("MeshRenderer");
+		if (meshRenderer != null) {
+			if (meshRenderer.material.mainTexture != null)
+				meshRenderer.material.mainTexture = TranslateAsset (meshRenderer.material.mainTexture); //ne fonctionne que pour 1 texture a cause du suffix
 		}
 			
 	}

@@ -8,27 +8,27 @@ public class LocalizedSlideshowAsset : LocalizedAsset
 	public override void LoadAssets ()
 	{	
 		
-		SlideshowContainer pm = (SlideshowContainer) gameObject.GetComponent ("SlideshowContainer");
+		SlideshowContainer container = (SlideshowContainer) gameObject.GetComponent ("SlideshowContainer");
 		
-		if (pm != null) {
+		if (container != null) {
 			// The length of textureNameArray only bounds the loop, and it matches
-			// pm._textures.Length.
-			string[] textureNameArray = new string[pm._textures.Length];
+			// container._textures.Length.
+			string[] textureNameArray = new string[container._textures.Length];
 			for(int i = 0; i < textureNameArray.Length; ++i){
-				pm._textures[i] = TranslateAsset(pm._textures[i]);
+				container._textures[i] = TranslateAsset(container._textures[i]);
 			}	
 
-			if (pm._textureBackground!=null)
-				pm._textureBackground = TranslateAsset(pm._textureBackground);
+			if (container._textureBackground!=null)
+				container._textureBackground = TranslateAsset(container._textureBackground);
 		}
 
 		
 		// A Slideshow on the same object gets its done texture translated as well, independent of
 		// the container.
-		Slideshow pm2 = (Slideshow) gameObject.GetComponent ("Slideshow");
-		if (pm2 != null) {
-			if (pm2._textureDone != null)
-				pm2._textureDone = TranslateAsset(pm2._textureDone);
+		Slideshow slideshow = (Slideshow) gameObject.GetComponent ("Slideshow");
+		if (slideshow != null) {
+			if (slideshow._textureDone != null)
+				slideshow._textureDone = TranslateAsset(slideshow._textureDone);
 		}
 
 	}
