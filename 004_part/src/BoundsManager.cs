@@ -12,9 +12,9 @@ public class BoundsManager : MonoBehaviour
     {
         if( _instance == null )
         {
-            GameObject gameObject = new GameObject("BoundsManagerSingleton");
+            GameObject singletonObject = new GameObject("BoundsManagerSingleton");
             // Unlike LocalizationManager this instance is not kept across scene loads.
-            _instance = (BoundsManager) gameObject.AddComponent("BoundsManager");
+            _instance = (BoundsManager) singletonObject.AddComponent("BoundsManager");
         }
         return _instance;
     }

@@ -58,12 +58,12 @@ public class Credits : MonoBehaviour
 	{
 		Font font = isTitle ? _fontBig : _fontSmall;
 
-		GameObject value = new GameObject("credits line");
+		GameObject creditLine = new GameObject("credits line");
 
-		CreditText creditText = value.AddComponent<CreditText>();
+		CreditText creditText = creditLine.AddComponent<CreditText>();
 		creditText.ConfigureCreditText(_contentHolder.transform, isTitle, text, font);
 
-		_creditTexts.Add(value);
+		_creditTexts.Add(creditLine);
 	}
 
 	void AddTitle(string title)

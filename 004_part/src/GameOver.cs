@@ -36,18 +36,18 @@ public class GameOver : MonoBehaviour
 
 	private GUIStyle MediumCenteredLabelText()
 	{
-		GUIStyle temp = new GUIStyle(GUI.skin.label);
-		temp.alignment = TextAnchor.MiddleCenter;
+		GUIStyle style = new GUIStyle(GUI.skin.label);
+		style.alignment = TextAnchor.MiddleCenter;
 		
 		// The HD check comes first, so a device passing both tests gets the HD font.
 		if(DeviceTest.IsHDDevice())
-			temp.font = _FontHD;
+			style.font = _FontHD;
 		else if(DeviceTest.IsVeryHDDevice())
-			temp.font = _FontVeryHD;
+			style.font = _FontVeryHD;
 		else			
-			temp.font = _font;
+			style.font = _font;
 		
-		return temp;
+		return style;
 	}
 
 	private GUIStyle InvisibleButton()

@@ -158,7 +158,7 @@ public class Garden4_Finale : MonoBehaviour {
         // i/50 runs from 0 to 0.98, so the bounce curve is sampled just short of its end, and its
         // output is scaled to a 2-unit height.
         for (int i = 0; i < 50; ++i) {
-            float y = Mathfx.Bounce((float) i / 50f) * 2f;
+            float y = Mathfx.Bounce(i / 50f) * 2f;
             _geisha.transform.position = basePositionGeisha + (Vector3.up * y);
             yield return new WaitForFixedUpdate();
         }

@@ -671,7 +671,7 @@ public class LevelManager : MonoBehaviour
 			overwriteCloudData = CompareLocalDataToCloud(
 				                   "kill|"+levelName, int.Parse(fields[8])) || 
 				                 overwriteCloudData;
-			// Fewer used lives is better, so greaterIsBetter is false here. The time record at 611
+			// Fewer used lives is better, so greaterIsBetter is false here. The time record
 			// is also lower-is-better.
 			overwriteCloudData = CompareLocalDataToCloud(
 				                   "usedLives|"+levelName, int.Parse(fields[9]), false) || 

@@ -72,7 +72,7 @@ public class Marquee : MonoBehaviour
         }
         for (int i = 0; i < pause; i++)
         {
-            this.gameObject.transform.localPosition = new Vector3(0, 0, 0);
+            this.gameObject.transform.localPosition = Vector3.zero;
             yield return new WaitForFixedUpdate();
         }
         for (int i = 0; i < frames; i++)

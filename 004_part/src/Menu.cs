@@ -458,7 +458,7 @@ public class Menu : MonoBehaviour
 
 		LevelManager.Instance ().RefreshLevelData ();
 
-		SlideshowContainer slideshowContainer = base.GetComponent<SlideshowContainer> ();
+		SlideshowContainer slideshowContainer = GetComponent<SlideshowContainer> ();
 
         if (slideshowContainer != null)
 		{
@@ -467,18 +467,18 @@ public class Menu : MonoBehaviour
 			int i = 1;
 			for (;i<18;i++)
 			{
-				string level = LevelBrowserMenuPage.GetLevelForIndex(i);
-				Level l = LevelManager.Instance().GetLevel(level);
+				string levelName = LevelBrowserMenuPage.GetLevelForIndex(i);
+				Level l = LevelManager.Instance().GetLevel(levelName);
 				if (l == null) 
 				{
-					Debug.Log (level + " does not exist");
+					Debug.Log (levelName + " does not exist");
 					break;
 				}
 				else
 				{
                     if (l._levelStatus == LevelStatus.locked)
 					{
-						Debug.Log(level + " is locked");
+						Debug.Log(levelName + " is locked");
 						break;
 					}
 				}

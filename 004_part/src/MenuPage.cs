@@ -145,15 +145,15 @@ public class MenuPage
 	
 	public void AddButton(float x, float y, float h, float aspect, ButtonAction act)
 	{
-		ButtonData temp;
-		temp.CenterX = x;
-		temp.CenterY = y;
-		temp.Height = h;
-		temp.Aspect = aspect;
-		temp.Action = act;
-		temp.Enabled = true;
+		ButtonData button;
+		button.CenterX = x;
+		button.CenterY = y;
+		button.Height = h;
+		button.Aspect = aspect;
+		button.Action = act;
+		button.Enabled = true;
 
-		buttons.Add(temp);
+		buttons.Add(button);
 	}
 	
 	public virtual void Update()

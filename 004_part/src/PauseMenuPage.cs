@@ -46,8 +46,8 @@ public class PauseMenuPage : MenuPage
 	public void QuitButtonAction()
 	{
 		// Throws if there is no current level; the pause menu expects to be opened during a level.
-		LevelType lt = LevelManager.Instance().GetCurrentLevel()._levelType;
-		if (lt==LevelType.gameplay || lt==LevelType.challenge)
+		LevelType levelType = LevelManager.Instance().GetCurrentLevel()._levelType;
+		if (levelType==LevelType.gameplay || levelType==LevelType.challenge)
 		{
 			Debug.Log("Flurry: " + LevelManager.Instance().GetCurrentLevel()._levelName + "_quit");
 			FlurryAndroid.logEvent(LevelManager.Instance().GetCurrentLevel()._levelName + "_quit");

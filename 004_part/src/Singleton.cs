@@ -12,8 +12,8 @@ public class Singleton : MonoBehaviour
     {
         if( _instance == null )
         {
-            GameObject gameObject = new GameObject("LocalizationManagerSingleton");
-            _instance = (LocalizationManager) gameObject.AddComponent("LocalizationManager");
+            GameObject singletonObject = new GameObject("LocalizationManagerSingleton");
+            _instance = (LocalizationManager) singletonObject.AddComponent("LocalizationManager");
             // Without this the instance would be destroyed on the next scene load.
             DontDestroyOnLoad(_instance);
         }
