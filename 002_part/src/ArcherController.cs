@@ -68,7 +68,7 @@ public class ArcherController : StateMachineAndMesh
 
 	private int FrameBumped = -5;
 
-	private global::System.Object swordStrikeForce;
+	private object swordStrikeForce;
 
 	private UnityEngine.Vector3 BaseScale;
 
@@ -129,35 +129,35 @@ public class ArcherController : StateMachineAndMesh
 	public virtual void AnimationReceiveSmall()
 	{
 		animation.Stop();
-		animation["ReceiveSmall"].wrapMode = global::UnityEngine.WrapMode.ClampForever;
+		animation["ReceiveSmall"].wrapMode = UnityEngine.WrapMode.ClampForever;
 		animation.CrossFade("ReceiveSmall", 0.1f);
 	}
 
 	public virtual void AnimationReceiveBig()
 	{
 		animation.Stop();
-		animation["ReceiveBig"].wrapMode = global::UnityEngine.WrapMode.ClampForever;
+		animation["ReceiveBig"].wrapMode = UnityEngine.WrapMode.ClampForever;
 		animation.CrossFade("ReceiveBig", 0.1f);
 	}
 
 	public virtual void AnimationShoot()
 	{
 		animation.Stop();
-		animation["Shoot"].wrapMode = global::UnityEngine.WrapMode.ClampForever;
+		animation["Shoot"].wrapMode = UnityEngine.WrapMode.ClampForever;
 		animation.CrossFade("Shoot", 0.1f);
 	}
 
-	public virtual global::System.Collections.IEnumerator AnimationDisappear()
+	public virtual System.Collections.IEnumerator AnimationDisappear()
 	{
 		animation.Stop();
-		animation["Disappear"].wrapMode = global::UnityEngine.WrapMode.ClampForever;
+		animation["Disappear"].wrapMode = UnityEngine.WrapMode.ClampForever;
 		animation.CrossFade("Disappear", 0.1f);
 		yield return new UnityEngine.WaitForSeconds(1f);
 		foreach (UnityEngine.Transform fx in FX_Disappear)
 		{
 			UnityEngine.Object.Instantiate(fx, transform.position + new UnityEngine.Vector3(0f, -0.5f, -0.5f), UnityEngine.Quaternion.identity);
 		}
-		if ((bool)SFX_Disappear)
+		if (SFX_Disappear)
 		{
 			SoundManager.Instance().PlayOneShot(SFX_Disappear, 2f);
 		}
@@ -165,7 +165,7 @@ public class ArcherController : StateMachineAndMesh
 
 	public virtual void StateShoot(int evt)
 	{
-		float num = (ninja.transform.position - transform.position).magnitude;
+		float dist = (ninja.transform.position - transform.position).magnitude;
 		if (evt == ENTER)
 		{
 			AnimationShoot();
@@ -179,7 +179,7 @@ public class ArcherController : StateMachineAndMesh
 			if (!isShooting && stateTime >= 0.75f)
 			{
 				isShooting = true;
-				if ((bool)SFX_Shoot)
+				if (SFX_Shoot)
 				{
 					SoundManager.Instance().PlaySound(transform.position, SFX_Shoot, 1f);
 				}
@@ -265,10 +265,10 @@ public class ArcherController : StateMachineAndMesh
 			UnityEngine.Component[] towers = transform.parent.gameObject.GetComponentsInChildren(typeof(Tower));
 			// This is reached through CheckForEscape, which requires at least one Tower.
 			// Random.Range with ints excludes the upper bound, so any index is valid.
-			UnityEngine.Component component = towers[UnityEngine.Random.Range(0, towers.Length)];
-			if ((bool)component)
+			UnityEngine.Component tower = towers[UnityEngine.Random.Range(0, towers.Length)];
+			if (tower)
 			{
-				position = component.transform.position;
+				position = tower.transform.position;
 			}
 			// Subtracting (0, -2, 0) raises the archer 2 units above the tower.
 			transform.position = position - new UnityEngine.Vector3(0f, -2f, 0f);
@@ -280,13 +280,13 @@ public class ArcherController : StateMachineAndMesh
 	{
 		if (evt == ENTER)
 		{
-			int num = 0;
+			int i = 0;
 			UnityEngine.Transform[] fX_Disappear = FX_Disappear;
-			for (int length = fX_Disappear.Length; num < length; num++)
+			for (int length = fX_Disappear.Length; i < length; i++)
 			{
-				UnityEngine.Object.Instantiate(fX_Disappear[num], transform.position + new UnityEngine.Vector3(0f, -0.5f, -0.5f), UnityEngine.Quaternion.identity);
+				UnityEngine.Object.Instantiate(fX_Disappear[i], transform.position + new UnityEngine.Vector3(0f, -0.5f, -0.5f), UnityEngine.Quaternion.identity);
 			}
-			if ((bool)SFX_Disappear)
+			if (SFX_Disappear)
 			{
 				SoundManager.Instance().PlayOneShot(SFX_Disappear, 2f);
 			}
@@ -304,7 +304,7 @@ public class ArcherController : StateMachineAndMesh
 
 	public virtual void StateWalk(int evt)
 	{
-		float num = (ninja.transform.position - transform.position).magnitude;
+		float dist = (ninja.transform.position - transform.position).magnitude;
 		if (evt == ENTER)
 		{
 			AnimationWalk();
@@ -320,12 +320,12 @@ public class ArcherController : StateMachineAndMesh
 				Reorient(ninja.transform.position);
 				ChangeState(StateShoot);
 			}
-			else if (!(num >= 8f) && RandomAction(actShoot))
+			else if (!(dist >= 8f) && RandomAction(actShoot))
 			{
 				Reorient(ninja.transform.position);
 				ChangeState(StateShoot);
 			}
-			else if (!(num >= 20f) && !(num <= 1f))
+			else if (!(dist >= 20f) && !(dist <= 1f))
 			{
 				// The lerp eases toward ±WalkSpeed instead of snapping to it.
 				velocity.x = UnityEngine.Mathf.Lerp(velocity.x, (ninja.transform.position.x >= transform.position.x) ? WalkSpeed : (0f - WalkSpeed), 0.1f * GetLerpFactor());
@@ -336,25 +336,24 @@ public class ArcherController : StateMachineAndMesh
 
 	public virtual bool OnTarget()
 	{
-		UnityEngine.Transform transform = null;
-		UnityEngine.Vector3 zero = UnityEngine.Vector3.zero;
-		UnityEngine.Transform[] targets = Targets;
-		foreach (UnityEngine.Transform target in targets)
+		UnityEngine.Transform theTarget = null;
+		UnityEngine.Vector3 targetPosition = UnityEngine.Vector3.zero;
+		foreach (UnityEngine.Transform target in Targets)
 		{
 			// A target counts when the ninja is within TargetSize of it. OnTarget returns true if
 			// any target matches.
-			if ((bool)target && !((ninja.transform.position - target.position).magnitude >= TargetSize))
+			if (target && !((ninja.transform.position - target.position).magnitude >= TargetSize))
 			{
-				transform = target;
-				zero = UnityEngine.Vector3.Lerp(transform.position, ninja.transform.position, Accuracy * GetLerpFactor());
+				theTarget = target;
+				targetPosition = UnityEngine.Vector3.Lerp(theTarget.position, ninja.transform.position, Accuracy * GetLerpFactor());
 			}
 		}
-		return transform != null;
+		return theTarget != null;
 	}
 
 	public virtual void StateIdle(int evt)
 	{
-		float num = (ninja.transform.position - transform.position).magnitude;
+		float dist = (ninja.transform.position - transform.position).magnitude;
 		if (evt == ENTER)
 		{
 			AnimationIdle();
@@ -391,14 +390,14 @@ public class ArcherController : StateMachineAndMesh
 	{
 		// Each hit multiplies the size by GrowingFactor, bounded by GrowLimitMin and GrowLimitMax.
 		// For example, 2 × 1.5 = 3, and 3 × 1.5 = 4.5 is clamped to 4.
-		float num = UnityEngine.Mathf.Clamp(targetScale.y * GrowingFactor, GrowLimitMin, GrowLimitMax);
-		targetScale = new UnityEngine.Vector3(num, num, num);
+		float scale = UnityEngine.Mathf.Clamp(targetScale.y * GrowingFactor, GrowLimitMin, GrowLimitMax);
+		targetScale = new UnityEngine.Vector3(scale, scale, scale);
 	}
 
 	public virtual void CheckForEscape()
 	{
-		global::UnityEngine.Component[] componentsInChildren = transform.parent.gameObject.GetComponentsInChildren(typeof(Tower));
-		if (componentsInChildren.Length > 0)
+		UnityEngine.Component[] towers = transform.parent.gameObject.GetComponentsInChildren(typeof(Tower));
+		if (towers.Length > 0)
 		{
 			ChangeState(StateTeleportStart);
 		}
@@ -436,12 +435,12 @@ public class ArcherController : StateMachineAndMesh
 				// Each split uses one unit of the split budget. The clone copies this object,
 				// including the lowered split, WalkSpeed and reset ReceiveCount.
 				split--;
-				global::UnityEngine.Transform[] fX_Split = FX_Split;
+				UnityEngine.Transform[] fX_Split = FX_Split;
 				for (int i = 0; i < fX_Split.Length; i++)
 				{
-					global::UnityEngine.Object.Instantiate(fX_Split[i], transform.position + new UnityEngine.Vector3(0f, 0f, -2f), global::UnityEngine.Quaternion.identity);
+					UnityEngine.Object.Instantiate(fX_Split[i], transform.position + new UnityEngine.Vector3(0f, 0f, -2f), UnityEngine.Quaternion.identity);
 				}
-				if ((bool)SFX_Split)
+				if (SFX_Split)
 				{
 					SoundManager.Instance().PlaySound(transform.position, SFX_Split, 1f);
 				}
@@ -455,7 +454,7 @@ public class ArcherController : StateMachineAndMesh
 				localScale.z = 1f;
 				transform.localScale = localScale;
 				targetScale = localScale;
-				float x = transform.position.x;
+				float oldX = transform.position.x;
 				UnityEngine.Vector3 position = transform.position;
 				// Shifting left by half the new width is the first half of centring the pair on
 				// the old x.
@@ -468,8 +467,8 @@ public class ArcherController : StateMachineAndMesh
 				// Each copy is pushed away from the original x at 20 units per axis. The original
 				// moved left, so its sign is -1, and the clone sits to the right, so its sign is
 				// +1.
-				velocity += new UnityEngine.Vector3(UnityEngine.Mathf.Sign(transform.position.x - x) * 20f, 20f, 0f);
-				clone.rigidbody.velocity += new UnityEngine.Vector3(UnityEngine.Mathf.Sign(clone.position.x - x) * 20f, 20f, 0f);
+				velocity += new UnityEngine.Vector3(UnityEngine.Mathf.Sign(transform.position.x - oldX) * 20f, 20f, 0f);
+				clone.rigidbody.velocity += new UnityEngine.Vector3(UnityEngine.Mathf.Sign(clone.position.x - oldX) * 20f, 20f, 0f);
 			}
 			else if (Disappearing)
 			{
@@ -487,15 +486,15 @@ public class ArcherController : StateMachineAndMesh
 		if (evt == ENTER)
 		{
 			// Z rotation is left free so the torque in UPDATE can spin the body.
-			transform.rigidbody.constraints = global::UnityEngine.RigidbodyConstraints.FreezePositionZ | global::UnityEngine.RigidbodyConstraints.FreezeRotationX | global::UnityEngine.RigidbodyConstraints.FreezeRotationY;
-			global::UnityEngine.Object.Destroy(configurableJoint);
-			configurableJoint = (global::UnityEngine.ConfigurableJoint)gameObject.AddComponent(typeof(global::UnityEngine.ConfigurableJoint));
-			configurableJoint.angularXMotion = global::UnityEngine.ConfigurableJointMotion.Locked;
-			configurableJoint.angularYMotion = global::UnityEngine.ConfigurableJointMotion.Locked;
-			configurableJoint.angularZMotion = global::UnityEngine.ConfigurableJointMotion.Free;
-			configurableJoint.zMotion = global::UnityEngine.ConfigurableJointMotion.Locked;
-			configurableJoint.yMotion = global::UnityEngine.ConfigurableJointMotion.Free;
-			configurableJoint.xMotion = global::UnityEngine.ConfigurableJointMotion.Free;
+			transform.rigidbody.constraints = UnityEngine.RigidbodyConstraints.FreezePositionZ | UnityEngine.RigidbodyConstraints.FreezeRotationX | UnityEngine.RigidbodyConstraints.FreezeRotationY;
+			UnityEngine.Object.Destroy(configurableJoint);
+			configurableJoint = (UnityEngine.ConfigurableJoint)gameObject.AddComponent(typeof(UnityEngine.ConfigurableJoint));
+			configurableJoint.angularXMotion = UnityEngine.ConfigurableJointMotion.Locked;
+			configurableJoint.angularYMotion = UnityEngine.ConfigurableJointMotion.Locked;
+			configurableJoint.angularZMotion = UnityEngine.ConfigurableJointMotion.Free;
+			configurableJoint.zMotion = UnityEngine.ConfigurableJointMotion.Locked;
+			configurableJoint.yMotion = UnityEngine.ConfigurableJointMotion.Free;
+			configurableJoint.xMotion = UnityEngine.ConfigurableJointMotion.Free;
 			velocity.z = 0f;
 			// The body is launched away from the ninja, scaled by 5, with an extra 20 upward.
 			velocity += (transform.position - ninja.transform.position) * 5f;
@@ -505,7 +504,7 @@ public class ArcherController : StateMachineAndMesh
 			UnityEngine.Transform[] fX_Die = FX_Die;
 			while (j < fX_Die.Length)
 			{
-				global::UnityEngine.Object.Instantiate(fX_Die[j], transform.position + new UnityEngine.Vector3(0f, 0f, -2f), global::UnityEngine.Quaternion.identity);
+				UnityEngine.Object.Instantiate(fX_Die[j], transform.position + new UnityEngine.Vector3(0f, 0f, -2f), UnityEngine.Quaternion.identity);
 				j++;
 			}
 			SoundManager.Instance().PlaySound(transform.position, SFX_Dead, 1f);
@@ -542,7 +541,7 @@ public class ArcherController : StateMachineAndMesh
 		}
 	}
 
-	public virtual void Bumped(global::UnityEngine.GameObject obj)
+	public virtual void Bumped(UnityEngine.GameObject obj)
 	{
 		FrameBumped = UnityEngine.Time.frameCount;
 	}
@@ -587,19 +586,19 @@ public class ArcherController : StateMachineAndMesh
 
 	public virtual void LateUpdate()
 	{
-		if ((bool)ninja && !IsState(StateDisappear))
+		if (ninja && !IsState(StateDisappear))
 		{
-			UnityEngine.Vector3 position = ninja.transform.position + new UnityEngine.Vector3(0f, 0f, 0f);
+			UnityEngine.Vector3 position = ninja.transform.position + UnityEngine.Vector3.zero;
 			// The torso is tilted toward the ninja by the bow-to-ninja angle. The angle is
 			// negative when the ninja is below the torso and is limited to ±40°.
-			float num = UnityEngine.Vector3.Angle(position - torso.transform.position, bow.transform.position - torso.transform.position);
+			float angle = UnityEngine.Vector3.Angle(position - torso.transform.position, bow.transform.position - torso.transform.position);
 			if (!(position.y >= torso.transform.position.y))
 			{
-				num = 0f - num;
+				angle = 0f - angle;
 			}
-			num = UnityEngine.Mathf.Clamp(num, -40f, 40f);
+			angle = UnityEngine.Mathf.Clamp(angle, -40f, 40f);
 			UnityEngine.Vector3 eulerAngles = torso.transform.eulerAngles;
-			eulerAngles.z = torso.transform.eulerAngles.z - num;
+			eulerAngles.z = torso.transform.eulerAngles.z - angle;
 			torso.transform.eulerAngles = eulerAngles;
 		}
 	}
@@ -617,7 +616,7 @@ public class ArcherController : StateMachineAndMesh
 		SetPostStateUpdate(PostStateUpdate);
 		// The pre and post hooks are registered before the first state so they wrap it.
 		TriggerState(StateIdle);
-		transform.rigidbody.constraints = global::UnityEngine.RigidbodyConstraints.FreezeRotation;
-		capsuleCollider = (global::UnityEngine.CapsuleCollider)gameObject.GetComponent("CapsuleCollider");
+		transform.rigidbody.constraints = UnityEngine.RigidbodyConstraints.FreezeRotation;
+		capsuleCollider = (UnityEngine.CapsuleCollider)gameObject.GetComponent("CapsuleCollider");
 	}
 }
