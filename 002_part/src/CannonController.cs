@@ -22,9 +22,9 @@ public class CannonController : UnityEngine.MonoBehaviour {
 	   }
 	   
 	   public  CannonController() {
-	      TargetSize = (float) 3;
-	      ShootingDelay = (float) 1;
-	      BoulderLife = (float) 7;
+	      TargetSize = 3f;
+	      ShootingDelay = 1f;
+	      BoulderLife = 7f;
 	      initPosition = UnityEngine.Vector3.zero;
 	      initScale = UnityEngine.Vector3.zero;
 	   }
@@ -35,18 +35,18 @@ public class CannonController : UnityEngine.MonoBehaviour {
 	   }
 	   
 	   public virtual IEnumerator Shoot() {
-	      float si = (float) 10;
+	      float recoilSteps = 10f;
 	      yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.9f, 1f));
 	      // The player is looked up once per enable, so one spawned later is not seen until the
 	      // cannon is enabled again.
 	      ninja = UnityEngine.GameObject.FindWithTag("Player");
-	      while (!(false)) {
+	      while (true) {
 	         yield return new UnityEngine.WaitForSeconds(ShootingDelay);
 	         UnityEngine.Transform TheTarget = null;
 	         UnityEngine.Vector3 targetPosition = UnityEngine.Vector3.zero;
 	         transform.localScale = initScale;
 	         UnityEngine.Vector3 resetScale = transform.localScale;
-	         resetScale.z = (float) 1;
+	         resetScale.z = 1f;
 	         transform.localScale = resetScale;
 	         {
 	         int index = 0;
@@ -72,9 +72,9 @@ public class CannonController : UnityEngine.MonoBehaviour {
 	            while (i < 10f) {
 	               // Over ten physics steps the cannon shrinks by up to 0.45 along x, against its
 	               // facing sign, as a recoil wind-up.
-	               transform.localScale = initScale + new UnityEngine.Vector3(UnityEngine.Mathf.Sign(initScale.x) * -i * 0.05f, (float) (0), (float) (0));
+	               transform.localScale = initScale + new UnityEngine.Vector3(UnityEngine.Mathf.Sign(initScale.x) * -i * 0.05f, 0f, 0f);
 	               UnityEngine.Vector3 pullScale = transform.localScale;
-	               pullScale.z = (float) 1;
+	               pullScale.z = 1f;
 	               transform.localScale = pullScale;
 	               yield return new UnityEngine.WaitForFixedUpdate();
 	               ++i;
@@ -82,9 +82,9 @@ public class CannonController : UnityEngine.MonoBehaviour {
 	            if (SFX_Shoot) SoundManager.Instance().PlayOneShot(SFX_Shoot, 2f);
 	            // After the pull-back the cannon jumps to 0.5 wider along x, then eases back over
 	            // ten steps.
-	            transform.localScale = initScale + new UnityEngine.Vector3(UnityEngine.Mathf.Sign(initScale.x) * si * 0.05f, (float) (0), (float) (0));
+	            transform.localScale = initScale + new UnityEngine.Vector3(UnityEngine.Mathf.Sign(initScale.x) * recoilSteps * 0.05f, 0f, 0f);
 	            UnityEngine.Vector3 shotScale = transform.localScale;
-	            shotScale.z = (float) 1;
+	            shotScale.z = 1f;
 	            transform.localScale = shotScale;
 	            {
 	            int fxIndex = 0;
@@ -92,7 +92,7 @@ public class CannonController : UnityEngine.MonoBehaviour {
 	            int fxCount = effects.Length;
 	            while (fxIndex < fxCount) {
 	               UnityEngine.Transform effect = effects[fxIndex];
-	               UnityEngine.Transform fx = (UnityEngine.Transform) UnityEngine.Object.Instantiate(effect, bouche.transform.position + new UnityEngine.Vector3((float) (0), (float) (0), -0.5f), UnityEngine.Quaternion.identity);
+	               UnityEngine.Transform fx = (UnityEngine.Transform) UnityEngine.Object.Instantiate(effect, bouche.transform.position + new UnityEngine.Vector3(0f, 0f, -0.5f), UnityEngine.Quaternion.identity);
 	               ++fxIndex;
 	            }
 	            }
@@ -100,7 +100,7 @@ public class CannonController : UnityEngine.MonoBehaviour {
 	            boulder.parent = transform.parent;
 	            boulder.localScale = UnityEngine.Vector3.one * transform.localScale.y;
 	            UnityEngine.Vector3 boulderScale = boulder.localScale;
-	            boulderScale.z = (float) 1;
+	            boulderScale.z = 1f;
 	            boulder.localScale = boulderScale;
 	            // This fallback destroy at 10 seconds beats RemoveBoulder whenever BoulderLife is
 	            // longer, and then t is gone when RemoveBoulder reads it.
@@ -118,15 +118,15 @@ public class CannonController : UnityEngine.MonoBehaviour {
 	            sideVelocity.x = sideSpeed;
 	            boulder.rigidbody.velocity = sideVelocity;
 	            StartCoroutine_Auto(RemoveBoulder(boulder, BoulderLife));
-	            i = (int) si;
-	            while ((float) i > 0) {
-	               transform.localScale = initScale + new UnityEngine.Vector3(UnityEngine.Mathf.Sign(initScale.x) * i * 0.05f, (float) (0), (float) (0));
+	            i = (int) recoilSteps;
+	            while (i > 0) {
+	               transform.localScale = initScale + new UnityEngine.Vector3(UnityEngine.Mathf.Sign(initScale.x) * i * 0.05f, 0f, 0f);
 	               yield return new UnityEngine.WaitForFixedUpdate();
 	               --i;
 	            }
 	            transform.localScale = initScale;
 	            UnityEngine.Vector3 restScale = transform.localScale;
-	            restScale.z = (float) 1;
+	            restScale.z = 1f;
 	            transform.localScale = restScale;
 	         }
 	      }
@@ -148,7 +148,7 @@ public class CannonController : UnityEngine.MonoBehaviour {
 	      }
 	      // This needs FX_Shoot to hold at least two entries, or it throws before the boulder is
 	      // destroyed.
-	      UnityEngine.Object.Instantiate(FX_Shoot[1], t.position + new UnityEngine.Vector3((float) (0), (float) (0), -0.5f), UnityEngine.Quaternion.identity);
+	      UnityEngine.Object.Instantiate(FX_Shoot[1], t.position + new UnityEngine.Vector3(0f, 0f, -0.5f), UnityEngine.Quaternion.identity);
 	      UnityEngine.Object.Destroy(t.gameObject, 0.2f);
 	   }
 }
