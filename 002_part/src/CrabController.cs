@@ -312,9 +312,8 @@ public class CrabController : StateMachineAndMesh {
 				lerpV3.y = lerp;
 				transform.position = lerpV3;
 			}else{
-				int clipEuler = 180;
 				UnityEngine.Vector3 v3 = transform.localEulerAngles;
-				v3.z = clipEuler;
+				v3.z = 180;
 				transform.localEulerAngles = v3;
 				//Pequeno scale do crab quando atacado
 				if (UnityEngine.Time.frameCount - FrameReceiveHit < MinimalFrameCount) {
@@ -360,9 +359,8 @@ public class CrabController : StateMachineAndMesh {
 			unvulnerable = true;
 			upSideDownCounter = 0;
 			transform.localScale = upSideDownHitAnimInitScale;
-			float f = 1;
 			UnityEngine.Vector3 v3Scale = transform.localScale;
-			v3Scale.z = f;
+			v3Scale.z = 1;
 			transform.localScale = v3Scale;
 			bodyMaterial.SetColor("_TintColor", new UnityEngine.Color(.5f,.5f,.5f,1));
 			break;
@@ -387,7 +385,7 @@ public class CrabController : StateMachineAndMesh {
 			break;
 		case EXIT:
 			rigidbody.freezeRotation = true;
-			transform.localEulerAngles = new UnityEngine.Vector3(0,0,0);
+			transform.localEulerAngles = UnityEngine.Vector3.zero;
 			break;
 		}
 	}
@@ -435,16 +433,13 @@ public class CrabController : StateMachineAndMesh {
 
 	public override void PostStateUpdate() {
 		rigidbody.velocity = velocity;
-		int z = 0;
 		// The crab is held on the z = 0 plane, until it dies, and may rotate only around z, which
 		// keeps it in the side-scrolling plane.
 		if (repostionZ)
-			transform.position = new UnityEngine.Vector3(transform.position.x, transform.position.y, z);
+			transform.position = new UnityEngine.Vector3(transform.position.x, transform.position.y, 0);
 
-		int xAng = 0;
-		transform.localEulerAngles = new UnityEngine.Vector3(xAng,transform.localEulerAngles.y,transform.localEulerAngles.z);
-		int yAng = 0;
-		transform.localEulerAngles = new UnityEngine.Vector3(transform.localEulerAngles.x,yAng,transform.localEulerAngles.z);
+		transform.localEulerAngles = new UnityEngine.Vector3(0,transform.localEulerAngles.y,transform.localEulerAngles.z);
+		transform.localEulerAngles = new UnityEngine.Vector3(transform.localEulerAngles.x,0,transform.localEulerAngles.z);
 	}
 
 	public override void Start() {
