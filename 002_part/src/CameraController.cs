@@ -43,7 +43,7 @@ public class CameraController : MonoBehaviour {
 	}
 	
 	public virtual void SnapToTarget() {
-		if ((bool)_targetObject) {
+		if (_targetObject) {
 			// CAMERA POSITION
 			Vector3 position = transform.position;
 			position.x = _targetObject.transform.position.x;
@@ -59,20 +59,20 @@ public class CameraController : MonoBehaviour {
 	
 	public virtual void LateUpdate() {
 		UpdateCamera();
-		float _cameraZoom = _camera.orthographicSize;
-		float _cameraZRotation = transform.eulerAngles.z;
-		Vector3 _cameraPosition = transform.position;
-		HUD.transform.position = _cameraPosition;
+		float cameraZoom = _camera.orthographicSize;
+		float cameraZRotation = transform.eulerAngles.z;
+		Vector3 cameraPosition = transform.position;
+		HUD.transform.position = cameraPosition;
 		// Scale follows zoom so the HUD keeps its on-screen size, e.g. size 11 gives scale 2.
-		HUD.transform.localScale = new Vector3(_cameraZoom / 5.5f, _cameraZoom / 5.5f, 1);
+		HUD.transform.localScale = new Vector3(cameraZoom / 5.5f, cameraZoom / 5.5f, 1);
 		// Corners are placed once, from the first frame's zoom; size 5 puts them at ±6.75, ±5 and
 		// 2 along z.
 		if (_mustSetupHUDPosition) {
-			float hudOffsetX = _cameraZoom * 1.35f;
-			HUD_TL.transform.position = _cameraPosition + new Vector3(-hudOffsetX, _cameraZoom, 2);
-			HUD_TR.transform.position = _cameraPosition + new Vector3(hudOffsetX, _cameraZoom, 2);
-			HUD_BL.transform.position = _cameraPosition + new Vector3(-hudOffsetX, -_cameraZoom, 2);
-			HUD_BR.transform.position = _cameraPosition + new Vector3(hudOffsetX, -_cameraZoom, 2);
+			float hudOffsetX = cameraZoom * 1.35f;
+			HUD_TL.transform.position = cameraPosition + new Vector3(-hudOffsetX, cameraZoom, 2);
+			HUD_TR.transform.position = cameraPosition + new Vector3(hudOffsetX, cameraZoom, 2);
+			HUD_BL.transform.position = cameraPosition + new Vector3(-hudOffsetX, -cameraZoom, 2);
+			HUD_BR.transform.position = cameraPosition + new Vector3(hudOffsetX, -cameraZoom, 2);
 			_mustSetupHUDPosition = false;
 		}
 		// Looked up each frame, so mattes added at runtime are updated too.
@@ -81,34 +81,34 @@ public class CameraController : MonoBehaviour {
 	}
 	
 	public virtual void UpdateCamera() {
-		if ((bool)_targetObject) {
+		if (_targetObject) {
 			Vector3 targetPos = _targetObject.transform.position;
 			Vector3 position;
 			if (!_cameraLock) {
 				// Y AXIS
-				float yOffset = Mathf.Lerp(transform.position.y, targetPos.y + _offsetY, _cameraDampingY);
+				float newY = Mathf.Lerp(transform.position.y, targetPos.y + _offsetY, _cameraDampingY);
 				position = transform.position;
-				position.y = yOffset;
+				position.y = newY;
 				transform.position = position;
 	
 				// XVELOCITY CAMERA OFFSET
 				_targetVelocity = 0;
-				if ((bool)_targetObject.rigidbody)
+				if (_targetObject.rigidbody)
 					_targetVelocity = Mathf.Lerp(_targetVelocity, _targetObject.rigidbody.velocity.x, 0.1f);
 				_cameraOffsetX = Mathf.Lerp(_cameraOffsetX, _targetVelocity * 8.0f * 0.65f, 0.1f);
 				//CAMERA X AXIS ( with velocity offset )
 				float xTarget = targetPos.x + _cameraOffsetX;
-				float xOffset = Mathf.Lerp(transform.position.x, xTarget, _cameraDampingX);
+				float newX = Mathf.Lerp(transform.position.x, xTarget, _cameraDampingX);
 				position = transform.position;
-				position.x = xOffset;
+				position.x = newX;
 				transform.position = position;
 			} else {
 				// Locked: follows only once the target is over 0.8 × orthographic size away
 				// horizontally.
 				if (Mathf.Abs(targetPos.x - transform.position.x) > (_camera.orthographicSize * 0.8f)) {
-					float xOffset = Mathf.Lerp(transform.position.x, targetPos.x, 5.0f * Time.deltaTime);
+					float newX = Mathf.Lerp(transform.position.x, targetPos.x, 5.0f * Time.deltaTime);
 					position = transform.position;
-					position.x = xOffset;
+					position.x = newX;
 					transform.position = position;
 				}
 			}

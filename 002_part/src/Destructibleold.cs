@@ -68,7 +68,7 @@ public class Destructibleold : MonoBehaviour
                 // the final position.
                 if (null != Item)
                 {
-                    Object.Instantiate(Item, transform.position + new Vector3(0, 0, 0), Quaternion.identity);
+                    Object.Instantiate(Item, transform.position + Vector3.zero, Quaternion.identity);
                 }
             }
         }

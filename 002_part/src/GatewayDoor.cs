@@ -142,8 +142,8 @@ public class GatewayDoor : MonoBehaviour
             // An inactive grid is never checked, so the door stays locked.
             if (DoorGrid && DoorGrid.gameObject.activeInHierarchy)
             {
-                object[] numEnemies = EnemyLock.GetComponentsInChildren(typeof(StateMachineAndMesh));
-                if (doorLocked && numEnemies.Length == 0 && DoorGrid)
+                object[] enemies = EnemyLock.GetComponentsInChildren(typeof(StateMachineAndMesh));
+                if (doorLocked && enemies.Length == 0 && DoorGrid)
                 {
                     Transform Grid = DoorGrid.Find("Grid");
                     if (SFX_OpenGrid) SoundManager.Instance().PlayOneShot(SFX_OpenGrid);
@@ -158,7 +158,7 @@ public class GatewayDoor : MonoBehaviour
                     Destroy(DoorGrid.gameObject);
                 }
                 // Runs after Destroy too; the loop ends once DoorGrid becomes null.
-                doorLocked = numEnemies.Length > 0;
+                doorLocked = enemies.Length > 0;
             }
         }
     }

@@ -200,7 +200,7 @@ public class ItemPickup : MonoBehaviour
 	
 	                transform.localScale = Vector3.Lerp(transform.localScale, new Vector3(0.01f, 0.01f, 1), 0.1f);
 	                // Keeps z scale at 1 while x and y shrink towards 0.01.
-	                float _; Vector3 __ = transform.localScale; __.z = _ = 1; transform.localScale = __;
+	                Vector3 scale = transform.localScale; scale.z = 1; transform.localScale = scale;
 	                transform.position = Vector3.Lerp(transform.position, ninja.transform.position + new Vector3(0, 0, 1), 0.1f);
 	                if (pickedFX) pickedFX.position = transform.position + new Vector3(0, 0, 0.1f);
 	                yield return new WaitForFixedUpdate();
